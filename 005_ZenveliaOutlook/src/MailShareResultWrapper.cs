@@ -1,0 +1,197 @@
+using Zenvelia.Extensions;
+using Zenvelia.SDK.Logging;
+using Zenvelia.SDK.Logging.Extensions;
+using Zenvelia.SDK.Logging.Log4Net;
+using Zenvelia.SDK.Networking.Objects;
+using Zenvelia.SDK.Office;
+using Zenvelia.SDK.Office.ErrorTranslations;
+using Zenvelia.SDK.Office.Mail;
+using Zenvelia.SDK.Office.Objects;
+using Zenvelia.SDK.Office.Recipients;
+using Zenvelia.SDK.Support;
+using Zenvelia.SDK.Support.Content;
+using Zenvelia.SDK.Support.ContentBody;
+using Zenvelia.SDK.Support.CustomErrorPages;
+using Zenvelia.SDK.Support.Notification;
+using Zenvelia.SDK.Support.Objects;
+using Zenvelia.SDK.Support.Settings;
+using Zenvelia.SDK.UI;
+using Zenvelia.SDK.UI.Content.Language;
+using Zenvelia.SDK.UI.FileShare;
+using Zenvelia.SDK.UI.Resources;
+using Newtonsoft.Json;
+
+
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace Zenvelia.Outlook
+{
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
+    /// <summary>
+    /// Turns a finished share into content on the outgoing item: rewrites the body, may open a
+    /// separate password mail, and records the share ids on the item.
+    /// </summary>
+    public class MailShareResultWrapper
+    {
+        private NotificationEventHandler eventHandler;
+
+        public void ParseResult(string htmlTemplate, OutlookWrapperItem mailItem, OcsItem ShareResult,
+            ShareSetting ShareSetting, OutlookMailSendType sendType, bool isAutoUpload, List<DataObject> fileObjects = null)
+        {
+            // Any failure is only traced and swallowed, so the caller never learns that the body
+            // or the stored share details were left unchanged.
+            try
+            {
+                Trace.WriteLine("Parsing data, before insert.");
+                // Both cultures are set so ToShortDateString and the translated strings below
+                // follow the system culture rather than the thread's current one.
+                Thread.CurrentThread.CurrentCulture = MainWindowCulture.SystemCulture;
+                Thread.CurrentThread.CurrentUICulture = MainWindowCulture.SystemCulture;
+
+                // Mail items are saved before recipients and body are read; appointments are not
+                // saved here, and their template gets its "{0}" slot filled with a password line
+                // instead.
+                if (!mailItem.IsAppointment)
+                    mailItem.Save();
+                else
+                {
+                    // With no password the placeholder becomes empty, so no password label appears
+                    // in the invite.
+                    string displayPassword = string.IsNullOrEmpty(ShareSetting.Password)
+                        ? string.Empty
+                        : "<b style='font-family: Calibri,Candara,Segoe,Segoe UI,Optima,Arial,sans-serif;'>Password:</b> <pre style='font-family: Calibri,Candara,Segoe,Segoe UI,Optima,Arial,sans-serif;display:inline'>{PASSWORD}</pre><br/>";
+                    htmlTemplate = htmlTemplate.Replace("{0}", $"{displayPassword}");
+                }
+
+                // The settings lists are split on ';'; a null setting passes null rather than an
+                // empty list.
+                var recipients = new Recipients(mailItem, RegistryManager.Instance.Holder.InternalMails?.Split(';').ToList(), RegistryManager.Instance.Holder.ExternalMails?.Split(';').ToList())
+                    .Check();
+                var sender = new Sender(mailItem).Get();
+                sender.AliasMail = mailItem.SentOnBehalfOfName;
+
+                Trace.WriteLine("Parsing data, parsed data.");
+
+                // A null or MinValue expiration shows the "nodate" text instead of a date, and a
+                // set password is URL-unescaped before display, so "a%20b" shows as "a b".
+                HtmlBodyObject html = new HtmlBodyObject()
+                {
+                    From = $"{sender.Name} ({sender.Mail})",
+                    Files = fileObjects != null ? $"<ul>{string.Join("", fileObjects.Where(x => x.IsVisible).Select(x => $"<li>{Path.GetFileName(x.Path)}</li>"))}</ul>" : "",
+                    ExpirationDate = ShareResult.Expiration.HasValue && ShareResult.Expiration != DateTime.MinValue ? ShareResult.Expiration.Value.ToShortDateString() : HtmlBodyTranslations.nodate,
+                    Password = !string.IsNullOrEmpty(ShareSetting.Password) ? System.Uri.UnescapeDataString(ShareSetting.Password) : HtmlBodyTranslations.nopassword,
+                    Subject = mailItem?.Subject,
+                    Url = ShareResult.Url,
+                    Recipients = string.Join(", ", recipients != null
+                        ? recipients
+                            .Where(x => x.RecipientType != RecipientType.BCC).Select(x => x.Name)
+                        : null)
+                };
+
+                Trace.WriteLine("Parsing data, generated object.");
+
+                // Auto uploads insert at the top; manual ones go to the cursor only when that
+                // setting is on, otherwise to the bottom.
+                using (Body body = new Body(mailItem))
+                    body.Set(new Zenvelia.SDK.Support.ContentBody.HtmlBody().Create(htmlTemplate, html), sendType == OutlookMailSendType.SecureMail, insertAt: !isAutoUpload ? RegistryManager.Instance.Holder.InsertAtCursorEnabled == true ? InsertAt.Cursor : InsertAt.Bottom : InsertAt.Top);
+
+                Trace.WriteLine("Parsing data, after insert.");
+
+                // A password mail is prepared only when a password exists and the send mode is not
+                // DontSend.
+                if (RegistryManager.Instance.Holder.SendMode != PasswordSendMode.DontSend &&
+                    !string.IsNullOrEmpty(ShareSetting.Password))
+                {
+                    if (RegistryManager.Instance.Holder.SendMode == PasswordSendMode.SendToAll ||
+                        RegistryManager.Instance.Holder.SendMode == PasswordSendMode.OnlyInternalRecipients)
+                    {
+                        var newPasswordMail =
+                            (Outlook.MailItem)
+                            new Outlook.Application().CreateItem((Outlook.OlItemType.olMailItem));
+                        var outlookNamespace = newPasswordMail.Session;
+                        var accounts = outlookNamespace.Accounts;
+                        // Outlook collections are 1-based; each account is released whether or not
+                        // it matches, and the loop stops at the first match.
+                        for (var i = 1; i <= accounts.Count; i++)
+                        {
+                            var account = accounts[i];
+
+                            // The account display name is lowercased but sender.Mail is not, so a
+                            // sender address with capitals matches no account and the default
+                            // account is used.
+                            if (account.DisplayName.ToLower() == sender.Mail)
+                            {
+                                newPasswordMail.SendUsingAccount = account;
+                                if (!string.IsNullOrEmpty(sender.AliasMail))
+                                    newPasswordMail.SentOnBehalfOfName = sender.AliasMail;
+
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(account);
+                                break;
+                            }
+
+                            System.Runtime.InteropServices.Marshal.ReleaseComObject(account);
+                        }
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(accounts);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(outlookNamespace);
+
+                        // Addresses are joined with ';', the separator Outlook uses in To, CC and
+                        // BCC.
+                        newPasswordMail.To = string.Join(";", recipients.Where(x => x.RecipientType == RecipientType.To).Select(x => x.To));
+                        newPasswordMail.CC = string.Join(";", recipients.Where(x => x.RecipientType == RecipientType.CC).Select(x => x.To));
+                        newPasswordMail.BCC = string.Join(";", recipients.Where(x => x.RecipientType == RecipientType.BCC).Select(x => x.To));
+
+                        newPasswordMail.Subject = $"{HtmlBodyTranslations.passwordfor} '{html.Subject}'";
+
+                        using (Body body = new Body(new OutlookWrapperItem(newPasswordMail)))
+                            body.Set(
+                                new Zenvelia.SDK.Support.ContentBody.HtmlBody().Create(
+                                    RegistryManager.Instance.Holder.HtmlSnippetPassword, html), false);
+
+                        // Both branches only display the password mail without sending it, so the
+                        // user still has to send it.
+                        if (sendType == OutlookMailSendType.ExternalMail)
+                            ((Outlook._MailItem)newPasswordMail).Display(false); // sent password for download link (POP3 Server)
+                        else
+                            ((Outlook._MailItem)newPasswordMail).Display(false); // upload only - link send already by user
+                    }
+                    else
+                    {
+                        Trace.WriteLine("MailShareResultWrapper: Not yet implemented (External).");
+                    }
+                }
+
+                // The password is copied to the clipboard only when insert-at-cursor is enabled
+                // and the dialog setting is ClipboardCopy.
+                if (RegistryManager.Instance.Holder.InsertAtCursorEnabled &&
+                    RegistryManager.Instance.Holder.PasswordDialog == PasswordDialog.ClipboardCopy &&
+                    !string.IsNullOrEmpty(ShareSetting.Password))
+                {
+                    System.Windows.Clipboard.SetText(ShareSetting.Password);
+                }
+
+                using (StorageItem mailStorageItem = new StorageItem(mailItem))
+                {
+                    // Set path folder or FileId for next upload.
+                    mailStorageItem.SetProperty("zenveliapath", ShareResult.Path);
+                    // Path, type and ids are stored on the item so a later upload for the same
+                    // item can reuse the folder or file.
+                    mailStorageItem.SetProperty("zenveliasharetype", sendType.ToString());
+                    mailStorageItem.SetProperty("zenveliashareid", ShareResult.Id);
+                    mailStorageItem.SetProperty("zenveliafileid", ShareResult.FileId);
+                }
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteLine($"Parsing data, exception: {ex.Message} {ex.StackTrace} {ex?.InnerException}");
+            }
+        }
+    }
+}

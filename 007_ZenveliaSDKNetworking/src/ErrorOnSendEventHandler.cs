@@ -1,0 +1,7 @@
+namespace Zenvelia.SDK.Networking
+{
+    /// <summary>
+    /// A generic error object needed for various classes to communicate errors.
+    /// </summary>
+    public delegate void ErrorOnSendEventHandler(object source, CustomEventArgs.ConnectionEventArg e);
+}

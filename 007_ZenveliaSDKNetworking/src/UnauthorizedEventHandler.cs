@@ -1,0 +1,4 @@
+namespace Zenvelia.SDK.Networking
+{
+    public delegate void UnauthorizedEventHandler(object source, UnauthorizedEventArgs e);
+}

@@ -1,0 +1,22 @@
+using System.Windows;
+
+namespace Zenvelia.SDK.UI.SupportControls
+{
+    /// <summary>
+    /// Which share property a generic support control edits.
+    /// </summary>
+    public enum GenericSupportControlType
+    {
+        SetShareName,
+        SetSharePassword,
+        SetShareExpirationDate
+    }
+
+    /// <summary>
+    /// Apply commits the control's current input.
+    /// </summary>
+    public interface IGenericControl
+    {
+        void Apply();
+    }
+}
