@@ -1,0 +1,31 @@
+namespace Zenvelia.Outlook
+{
+    public sealed partial class ThisAddIn : Microsoft.Office.Tools.Outlook.OutlookAddInBase
+    {
+        internal Microsoft.Office.Interop.Outlook.Application Application;
+
+        public ThisAddIn(global::Microsoft.Office.Tools.Outlook.Factory factory, global::System.IServiceProvider serviceProvider) :
+                base(factory, serviceProvider, "AddIn", "ThisAddIn")
+        {
+            Globals.Factory = factory;
+        }
+
+        protected override void Initialize()
+        {
+            base.Initialize();
+            this.Application = this.GetHostItem<global::Microsoft.Office.Interop.Outlook.Application>(typeof(global::Microsoft.Office.Interop.Outlook.Application), "Application");
+            Globals.ThisAddIn = this;
+        }
+
+        protected override void FinishInitialization()
+        {
+            this.InternalStartup();
+            this.OnStartup();
+        }
+    }
+
+    internal sealed partial class Globals
+    {
+        private static ThisAddIn _ThisAddIn;
+    }
+}
