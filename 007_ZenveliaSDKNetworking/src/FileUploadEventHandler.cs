@@ -7,6 +7,7 @@ namespace Zenvelia.SDK.Networking
         Awaiting,
         InProgress,
         Done,
-        Error
+        Error,
+        Cancelled
     }
 }

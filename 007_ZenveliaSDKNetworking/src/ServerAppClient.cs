@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Zenvelia.SDK.Networking.Objects.ServerApp;
-using WebDav;
 
 namespace Zenvelia.SDK.Networking
 {
