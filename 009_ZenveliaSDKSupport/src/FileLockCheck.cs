@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using DataObject = Zenvelia.SDK.Support.Objects.DataObject;
 
 namespace Zenvelia.SDK.Support
 {

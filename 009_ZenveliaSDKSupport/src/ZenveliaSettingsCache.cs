@@ -57,12 +57,11 @@ namespace Zenvelia.SDK.Support
 			Instance.PasswordEnforceSpecial = resultCap.PasswordPolicy.EnforceSpecialCharacters;
 			Instance.PasswordEnforceLowerUpper = resultCap.PasswordPolicy.EnforceUpperLowerCase;
 			Instance.Version = resultCap.Version;
-			// Theming's body has no await, so it completes before Init goes on. It also runs
-			// before LicenseManager.Instance.Initialize, so its IsThemingEnabled check sees the
-			// licence state from before that call.
-			Theming(resultCap);
-			
+
 			LicenseManager.Instance.Initialize(version);
+			// Theming's body has no await, so it completes before Init goes on. It runs after the
+			// licence check, whose features decide whether it applies.
+			Theming(resultCap);
 			if (LicenseManager.Instance.IsServerAppEnabled)
 			{
 				try

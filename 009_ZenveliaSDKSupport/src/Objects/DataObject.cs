@@ -11,10 +11,9 @@ namespace Zenvelia.SDK.Support.Objects
             Path = path;
             Source = type;
             IsVisible = visible;
-            // Only server sources read their size from disk, so the path must name an existing
-            // local file or FileInfo.Length throws; other sources trust the size argument, which
-            // defaults to 0.
-            if (type is SourceType.ZenveliaServer)
+            // Local files read their size from disk, so the path must name an existing file or
+            // FileInfo.Length throws; server sources trust the size argument, which defaults to 0.
+            if (type is SourceType.LocalFile)
             {
                 Size = new FileInfo(path).Length;
             }

@@ -7,6 +7,7 @@ namespace Zenvelia.SDK.Support.Objects
     {
         Off,
         BeforeSend,
-        BeforeSendAndAfter
+        BeforeSendAndAfter,
+        ClipboardCopy
     }
 }

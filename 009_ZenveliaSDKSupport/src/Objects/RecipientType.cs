@@ -8,6 +8,7 @@ namespace Zenvelia.SDK.Support.Objects
         Self,
         To,
         CC,
-        BCC
+        BCC,
+        Max
     }
 }

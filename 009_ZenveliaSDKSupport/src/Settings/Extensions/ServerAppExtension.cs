@@ -60,9 +60,9 @@ namespace Zenvelia.SDK.Support.Settings.Extensions
 			// The whole list is traced before any parsing, so it is recorded even if a parse below
 			// throws.
 			Trace.WriteLine($"ServerAppExtension server result: {JsonConvert.SerializeObject(settingGroupValues)}");
-			// The HTML snippets are taken from the server only for licence levels other than Full
-			// and Advanced.
-			if (LicenseManager.Instance.Level != Level.Full && LicenseManager.Instance.Level != Level.Advanced)
+			// The HTML snippets are taken from the server only for licence levels other than Premium
+			// and Professional.
+			if (LicenseManager.Instance.Level != Level.Premium && LicenseManager.Instance.Level != Level.Professional)
 			{
 				RegistryManager.Instance.Holder.HtmlSnippetPublicShare = settingGroupValues.FirstOrDefault(p => p.Name == "sharefolderhtml")?.Value;
 				RegistryManager.Instance.Holder.HtmlSnippetUploadFiles = settingGroupValues.FirstOrDefault(p => p.Name == "sharefilehtml")?.Value;
