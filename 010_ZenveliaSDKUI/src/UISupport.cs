@@ -25,20 +25,28 @@ namespace Zenvelia.SDK.UI
         /// One cache slot per icon and output type. A slot is filled only with a non-null result,
         /// so a failed render is retried on the next call.
         /// </summary>
-        private static BitmapImage? folderBitmap;
-        private static BitmapImage? directoryBitmap;
         /// <summary>
         /// The same valvatec.svg is cached twice, as a Drawing.Bitmap here and as a WPF BitmapImage
         /// below, and each copy can carry a different tint.
         /// </summary>
         private static System.Drawing.Bitmap? valvatecBitmapImage;
-        private static BitmapImage? passwordBitmap;
-        private static BitmapImage? uploadBitmap;
-        private static BitmapImage? expBitmap;
         private static System.Drawing.Bitmap? settingsBitmap;
-        private static BitmapImage? valvatecBitmap;
         private static System.Drawing.Bitmap? publicshareBitmap;
         private static System.Drawing.Bitmap? uploadfilesBitmap;
+
+        /// <summary>
+        /// The WPF slots stand in a class of their own, so that UISupport loads where WPF is
+        /// missing (Mono) and the WinForms getters still work there.
+        /// </summary>
+        private static class Wpf
+        {
+            public static BitmapImage? folderBitmap;
+            public static BitmapImage? directoryBitmap;
+            public static BitmapImage? passwordBitmap;
+            public static BitmapImage? uploadBitmap;
+            public static BitmapImage? expBitmap;
+            public static BitmapImage? valvatecBitmap;
+        }
 
         /// <summary>
         /// ColorTranslator.FromHtml accepts "#RRGGBB", "#RGB" and HTML colour names, and throws on
@@ -340,7 +348,7 @@ namespace Zenvelia.SDK.UI
         /// </summary>
         public static BitmapImage CreateFolder()
         {
-            if (folderBitmap == null)
+            if (Wpf.folderBitmap == null)
             {
                 BitmapImage? bt = null;
                 if (ZenveliaSettingsCache.Instance.AdvancedThemingObject?.AdvancedThemingEnabled ?? false)
@@ -349,11 +357,11 @@ namespace Zenvelia.SDK.UI
                     bt = CreateBitmapImage("icon_share.svg", "");
 
                 if (bt != null)
-                    folderBitmap = bt;
+                    Wpf.folderBitmap = bt;
             }
             // If rendering returned null, the slot stays empty and this returns null despite the
             // non-nullable return type.
-            return folderBitmap;
+            return Wpf.folderBitmap;
 
         }
 
@@ -363,7 +371,7 @@ namespace Zenvelia.SDK.UI
         /// </summary>
         public static BitmapImage CreateDirectory()
         {
-            if (directoryBitmap == null)
+            if (Wpf.directoryBitmap == null)
             {
                 BitmapImage? bt = null;
 
@@ -372,9 +380,9 @@ namespace Zenvelia.SDK.UI
                 bt = CreateBitmapImage("filetypes//dir.svg", "");
 
                 if (bt != null)
-                    directoryBitmap = bt;
+                    Wpf.directoryBitmap = bt;
             }
-            return directoryBitmap;
+            return Wpf.directoryBitmap;
 
         }
 
@@ -403,7 +411,7 @@ namespace Zenvelia.SDK.UI
         /// </summary>
         public static BitmapImage CreatePassword()
         {
-            if (passwordBitmap == null)
+            if (Wpf.passwordBitmap == null)
             {
 
                 BitmapImage? bt = null;
@@ -413,9 +421,9 @@ namespace Zenvelia.SDK.UI
                     bt = CreateBitmapImage("icon_protect.svg", "");
 
                 if (bt != null)
-                    passwordBitmap = bt;
+                    Wpf.passwordBitmap = bt;
             }
-            return passwordBitmap;
+            return Wpf.passwordBitmap;
 
         }
         /// <summary>
@@ -424,7 +432,7 @@ namespace Zenvelia.SDK.UI
         /// </summary>
         public static BitmapImage CreateUpload()
         {
-            if (uploadBitmap == null)
+            if (Wpf.uploadBitmap == null)
             {
                 BitmapImage? bt = null;
                 if (ZenveliaSettingsCache.Instance.AdvancedThemingObject?.AdvancedThemingEnabled ?? false)
@@ -433,15 +441,15 @@ namespace Zenvelia.SDK.UI
                     bt = CreateBitmapImage("icon_uploadfiles.svg", "");
 
                 if (bt != null)
-                    uploadBitmap = bt;
+                    Wpf.uploadBitmap = bt;
             }
-            return uploadBitmap;
+            return Wpf.uploadBitmap;
 
         }
         public static BitmapImage CreateExpirationDate()
         {
 
-            if (expBitmap == null)
+            if (Wpf.expBitmap == null)
             {
                 BitmapImage? bt = null;
                 if (ZenveliaSettingsCache.Instance.AdvancedThemingObject?.AdvancedThemingEnabled ?? false)
@@ -450,9 +458,9 @@ namespace Zenvelia.SDK.UI
                     bt = CreateBitmapImage("icon_date.svg", "");
 
                 if (bt != null)
-                    expBitmap = bt;
+                    Wpf.expBitmap = bt;
             }
-            return expBitmap;
+            return Wpf.expBitmap;
 
         }
         /// <summary>
@@ -473,7 +481,7 @@ namespace Zenvelia.SDK.UI
         public static BitmapImage CreateValvatec()
         {
 
-            if (valvatecBitmap == null)
+            if (Wpf.valvatecBitmap == null)
             {
                 BitmapImage? bt = null;
                 if (ZenveliaSettingsCache.Instance.AdvancedThemingObject?.AdvancedThemingEnabled ?? false)
@@ -482,9 +490,9 @@ namespace Zenvelia.SDK.UI
                     bt = CreateBitmapImage("valvatec.svg", "");
 
                 if (bt != null)
-                    valvatecBitmap = bt;
+                    Wpf.valvatecBitmap = bt;
             }
-            return valvatecBitmap;
+            return Wpf.valvatecBitmap;
         }
 
         public static System.Drawing.Bitmap CreatePublicShare()

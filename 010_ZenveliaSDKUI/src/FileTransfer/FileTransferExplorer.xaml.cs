@@ -25,12 +25,14 @@ namespace Zenvelia.SDK.UI.FileTransfer
         public List<DataObject> fileObjects = new List<DataObject>();
         private ShareSetting _shareSetting;
 
-        private WebDav webdav = new WebDav(RegistryManager.Instance.Holder.UserId);
+        private Networking.WebDav webdav = new Networking.WebDav(RegistryManager.Instance.Holder.UserId);
 
         public OcsItem ShareResult;
         private FilesManager tempManager;
         public CancellationTokenSource cancellationToken;
         public FileUploadStatus Status;
+
+        public ShareSetting ShareSetting => _shareSetting;
 
         public FileTransferExplorer(ShareSetting sharesetting, List<string> files = null, List<AccountObject> recipients = null)
         {
@@ -42,7 +44,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
             if (files != null)
             {
                 // Files passed in are treated as local paths.
-                files.ForEach(x => fileObjects.Add(new DataObject(SourceType.Local, x, true, 0L)));
+                files.ForEach(x => fileObjects.Add(new DataObject(SourceType.LocalFile, x, true, 0L)));
             }
 
             // The menu is shown first; the progress bar replaces it only when an upload starts.
@@ -57,6 +59,17 @@ namespace Zenvelia.SDK.UI.FileTransfer
                 guestWindow.ShowDialog();
             }
 
+        }
+
+        /// <summary>
+        /// Files of any source; the explorer closes once shared, and the caller reads the result.
+        /// An empty recipient list opens no guest dialog.
+        /// </summary>
+        public FileTransferExplorer(ShareSetting sharesetting, List<DataObject> files, List<AccountObject> recipients, bool useInternalNavigation)
+            : this(sharesetting, null, recipients?.Count > 0 ? recipients : null)
+        {
+            fileObjects.AddRange(files);
+            Refresh();
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
@@ -78,14 +91,14 @@ namespace Zenvelia.SDK.UI.FileTransfer
 
         public async void StartUpload()
         {
-            if (RegistryManager.Instance.Holder.Status == AddinStatus.Connected)
+            if (RegistryManager.Instance.Holder.Status == AddinStatus.LoggedIn)
             {
                 // The base path is validated and the share folder created before any upload
                 // starts, so both the copies and the local uploads have a target.
                 await webdav.ValidateBasePath(_shareSetting.BasePath);
                 await webdav.FolderCreate(_shareSetting.BasePath, _shareSetting.Name);
 
-                Status = FileUploadStatus.Running;
+                Status = FileUploadStatus.InProgress;
                 cancellationToken = new CancellationTokenSource();
 
                 ShowProgress();
@@ -95,13 +108,13 @@ namespace Zenvelia.SDK.UI.FileTransfer
                     // Copies of cloud files run only when there are two or more cloud files, or
                     // one cloud file together with local files; a single cloud file on its own is
                     // not copied.
-                    int filesOnZenvelia = fileObjects.Count(x => x.Source == SourceType.Zenvelia);
+                    int filesOnZenvelia = fileObjects.Count(x => x.Source == SourceType.ServerFile);
                     
                         if (filesOnZenvelia > 0)
                         {
                             if (filesOnZenvelia == 1)
                             {
-                                if (fileObjects.Count(x => x.Source == SourceType.Local) != 0)
+                                if (fileObjects.Count(x => x.Source == SourceType.LocalFile) != 0)
                                 {
                                     WebDavCopyFiles();
                                 }
@@ -117,7 +130,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
                     tempManager = new FilesManager(
                         RegistryManager.Instance.Holder.UserId,               
                         _shareSetting.BasePath + _shareSetting.Name,
-                        fileObjects.Where(x => x.Source == SourceType.Local).Select(x => x.Path).ToList()
+                        fileObjects.Where(x => x.Source == SourceType.LocalFile).Select(x => x.Path).ToList()
                     );
                     // The handler is attached before Start so no progress event is missed.
                     tempManager.FilesProgress += Temp_FilesProgress;
@@ -138,7 +151,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
 
         private async void WebDavCopyFiles()
         {
-            foreach (var file in fileObjects.Where(x => x.Source == SourceType.Zenvelia))
+            foreach (var file in fileObjects.Where(x => x.Source == SourceType.ServerFile))
             {
                 //let's ensure our path is cleaned up nicely! 
                 await webdav.CopyFile(
@@ -161,15 +174,15 @@ namespace Zenvelia.SDK.UI.FileTransfer
 
             // The share is created only once every upload has ended as cancelled or finished;
             // until then each event just moves the bar.
-            if (tempManager.managerList.All(x => x.Status == FileUploadStatus.Cancelled || x.Status == FileUploadStatus.Finished))
+            if (tempManager.managerList.All(x => x.Status == FileUploadStatus.Cancelled || x.Status == FileUploadStatus.Done))
             {
 
                 // One cancelled upload marks the whole transfer as cancelled.
                 Status = tempManager.managerList.Any(x => x.Status == FileUploadStatus.Cancelled)
                     ? FileUploadStatus.Cancelled
-                    : FileUploadStatus.Finished;
+                    : FileUploadStatus.Done;
 
-                if (Status == FileUploadStatus.Finished)
+                if (Status == FileUploadStatus.Done)
                 {
                     var osApi = new OcsApiShares();
 

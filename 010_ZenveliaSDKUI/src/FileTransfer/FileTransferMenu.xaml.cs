@@ -49,7 +49,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
                     !parentExplorer.fileObjects.Any(f => f.Path == filename) 
                 )
                 {
-                    parentExplorer.fileObjects.Add(new DataObject(SourceType.Local, filename, true, 0L));
+                    parentExplorer.fileObjects.Add(new DataObject(SourceType.LocalFile, filename, true, 0L));
                 }
             }
 

@@ -209,13 +209,13 @@ namespace Zenvelia.SDK.UI.Settings
         }
 
         /// <summary>
-        /// The size box is shown only for SELECTED_FOLDER mode and only when attachment mode is not
+        /// The size box is shown only for MaximumAttachmentSize mode and only when attachment mode is not
         /// locked; Hidden keeps its layout space.
         /// </summary>
         private void showHideInputs()
         {
             if (((InterceptMode) Enum.Parse(typeof(InterceptMode), getSelectedItem(tbattachmentmode.SelectedItem)))
-                == InterceptMode.SELECTED_FOLDER && GlobalSettings.AttachmentModeEnabled)
+                == InterceptMode.MaximumAttachmentSize && GlobalSettings.AttachmentModeEnabled)
             {
                 attachmentsizebox.Visibility = Visibility.Visible;
             }
@@ -336,11 +336,11 @@ namespace Zenvelia.SDK.UI.Settings
         }
 
         /// <summary>
-        /// The custom password HTML box is shown only for the Custom send mode.
+        /// The password HTML box is shown only for the Separate send mode.
         /// </summary>
         private void tbsendmode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if ((PasswordSendMode) Enum.Parse(typeof(PasswordSendMode), getSelectedItem(tbsendmode.SelectedItem)) == PasswordSendMode.Custom)
+            if ((PasswordSendMode) Enum.Parse(typeof(PasswordSendMode), getSelectedItem(tbsendmode.SelectedItem)) == PasswordSendMode.Separate)
             {
                 spPasswordHtml.Visibility = Visibility.Visible;
             }
