@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using Microsoft.Office.Interop.Outlook;
 using Zenvelia.SDK.Office.Objects;
+using Zenvelia.SDK.Support;
 using Exception = System.Exception;
 
 namespace Zenvelia.SDK.Office

@@ -1,9 +1,11 @@
 // Stand-in for the Nextcloud server: Login Flow v2, and the valvatec server app (settings from
-// valvatec.json; no licence, so its licence endpoints always refuse).
+// valvatec.json; no licence, so its licence endpoints always refuse; audit trails posted are stored).
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
 
 namespace CloudServer
 {
@@ -71,7 +73,16 @@ namespace CloudServer
             var arg = p.Count == 3 ? p[2] : null;
             var keys = (JArray)_serverApp["keys"];
             var values = (JArray)_serverApp["groupvalues"];
-            if (r.Method != "GET")
+            if (r.Method == "POST" && route == "audittrail")
+            {
+                // Each audit trail posted is kept as one JSON file under audittrail/ in the data folder.
+                var trail = JObject.Parse(Encoding.UTF8.GetString(r.Body));
+                var folder = Path.Combine(_dataFolder, "audittrail");
+                Directory.CreateDirectory(folder);
+                File.WriteAllText(Path.Combine(folder, Guid.NewGuid().ToString("N") + ".json"), trail.ToString());
+                SendJson(r.Context, new JObject { ["message"] = "Audit trail stored" });
+            }
+            else if (r.Method != "GET")
             {
                 SendText(r.Context, 405, "text/plain", "Method not allowed");
             }

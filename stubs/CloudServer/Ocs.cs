@@ -334,6 +334,7 @@ namespace CloudServer
                     ["object_type"] = "files",
                     ["object_id"] = fileId,
                     ["object_name"] = "/" + relPath,
+                    ["objects"] = new JObject { [fileId.ToString()] = "/" + relPath },
                     ["link"] = BaseAddress + "index.php/apps/files/?dir=/" + (isDir ? relPath : string.Join("/", rel.Take(rel.Count - 1))),
                     ["icon"] = BaseAddress + "apps/files/img/" + (type == "public_links" ? "download" : type == "shared" ? "share" : "add-color") + ".svg",
                     ["datetime"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'+00:00'")

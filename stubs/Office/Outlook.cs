@@ -56,6 +56,22 @@ namespace Microsoft.Office.Interop.Outlook
             return Running.Explorer;
         }
 
+        /// <summary>
+        /// An add-in's event handler that throws doesn't stop Outlook: the error is logged and
+        /// what the handler set before it stands.
+        /// </summary>
+        internal static void Guard(System.Action handler)
+        {
+            try
+            {
+                handler();
+            }
+            catch (System.Exception ex)
+            {
+                System.Diagnostics.Trace.WriteLine("Add-in event handler failed: " + ex);
+            }
+        }
+
         internal class Instance
         {
             public readonly string Version = "16.0.0.0";
@@ -303,7 +319,7 @@ namespace Microsoft.Office.Interop.Outlook
             var isNew = !open.Remove(inspector);
             open.Add(inspector);
             if (isNew)
-                NewInspector?.Invoke(inspector);
+                Application.Guard(() => NewInspector?.Invoke(inspector));
             inspector.Activated();
         }
 
@@ -585,9 +601,11 @@ namespace Microsoft.Office.Interop.Outlook
             if (!Recipients.ResolveAll())
                 throw new COMException("Outlook does not recognize one or more names.");
             var cancel = false;
-            SendHandlers?.Invoke(ref cancel);
+            foreach (ItemEvents_10_SendEventHandler handler in SendHandlers?.GetInvocationList() ?? new Delegate[0])
+                Application.Guard(() => handler(ref cancel));
             if (!cancel)
-                Application.Running.ItemSend?.Invoke(Item, ref cancel);
+                foreach (ApplicationEvents_11_ItemSendEventHandler handler in Application.Running.ItemSend?.GetInvocationList() ?? new Delegate[0])
+                    Application.Guard(() => handler(Item, ref cancel));
             if (cancel)
                 return false;
             Inspector?.Close(OlInspectorClose.olDiscard);
@@ -877,6 +895,10 @@ namespace Microsoft.Office.Interop.Outlook
     public class UserProperties
     {
         private readonly List<UserProperty> properties = new List<UserProperty>();
+
+        public int Count => properties.Count;
+
+        public UserProperty this[int Index] => properties[Index - 1];
 
         /// <summary>
         /// Adding a name the item already has gives that property.

@@ -107,7 +107,7 @@ namespace Zenvelia.SDK.Office.Mail
         /// <param name="html"></param>
         /// <param name="replace">true, means ignore insertAt and replace entire body. False means obey insertAt</param>
         /// <param name="insertAt">top, bottom or cursor (only when replace is false)</param>
-        public void Set(string html, bool replace, InsertAt insertAt)
+        public void Set(string html, bool replace, InsertAt insertAt = InsertAt.Top)
         {
             try
             {

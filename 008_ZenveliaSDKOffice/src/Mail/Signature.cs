@@ -4,6 +4,7 @@ using Zenvelia.SDK.Support;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -36,10 +37,10 @@ namespace Zenvelia.SDK.Office.Mail
         private string FindDefaultSignature()
         {
             var key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Office");
-            // Takes subkeys made of digits and punctuation and picks the largest as a number; the
-            // '.' to ',' swap ties parsing to a culture that uses ',' as decimal separator.
+            // Takes subkeys made of digits and punctuation and picks the largest as a number; with
+            // '.' swapped for ',' and ',' read as the invariant thousands separator, "16.0" is 160.
             var officeFloat = key.GetSubKeyNames().Where(x => x.All(y => Char.IsNumber(y) || char.IsPunctuation(y))).
-                Max(x => Convert.ToDouble(x.Replace('.', ','))).ToString().Replace(',', '.');
+                Max(x => Convert.ToDouble(x.Replace('.', ','), CultureInfo.InvariantCulture)).ToString().Replace(',', '.');
             // When the maximum prints without a dot, a dot is put before the last digit to rebuild
             // the version form.
             officeFloat = officeFloat.Any(x => x == '.') ? officeFloat : officeFloat.Insert(officeFloat.Count() - 1, ".");
@@ -140,13 +141,14 @@ namespace Zenvelia.SDK.Office.Mail
                 string signature = ReadSignature();
                 if (!string.IsNullOrWhiteSpace(signature) && signature.Contains("img"))
                 {
-                    // Each pass replaces the src of the last "img" in the text, which after the
-                    // first pass still points at the same tag, so only one src is rewritten
-                    // repeatedly.
-                    foreach (var currentattachment in embeddedImages)
+                    // The images are taken from the last one back, each pass rewriting the src of
+                    // the "img" before the one rewritten last.
+                    var searchEnd = signature.Length - 1;
+                    foreach (var currentattachment in Enumerable.Reverse(embeddedImages))
                     {
                         //Find src attribute of image
-                        int imgstart = signature.LastIndexOf("img");
+                        int imgstart = signature.LastIndexOf("img", searchEnd);
+                        searchEnd = imgstart;
                         int srcstart = signature.IndexOf("src", imgstart);
                         // Skips past 'src="'; this assumes no spaces around '=' and a double
                         // quote.

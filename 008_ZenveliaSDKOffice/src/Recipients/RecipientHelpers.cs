@@ -11,7 +11,7 @@ namespace Zenvelia.SDK.Office.Recipients
             if (String.IsNullOrWhiteSpace(input.Mail))
             {
                 return new RecipientObject(input.Name,
-                    $"no email address defined for: {input.Name}", Reason.INVALID,
+                    $"no email address defined for: {input.Name}", Reason.NotInList,
                     area, search, false, input.RecipientType);
             }
 
@@ -23,12 +23,12 @@ namespace Zenvelia.SDK.Office.Recipients
                 if (input.Mail != search)
                 {
                     return new RecipientObject(input.Name, input.Mail,
-                        Reason.NOTALLOWED, area, search, true, input.RecipientType);
+                        Reason.NotInList, area, search, true, input.RecipientType);
                 }
                 else
                 {
                     return new RecipientObject(input.Name, input.Mail,
-                        Reason.ALLOWED, area, search, false, input.RecipientType);
+                        Reason.UsernameDomain, area, search, false, input.RecipientType);
                 }
             }
 
@@ -38,7 +38,7 @@ namespace Zenvelia.SDK.Office.Recipients
             {
                 //input is not a valid email address
                 return new RecipientObject(input.Name, input.Mail,
-                    Reason.NOTALLOWED, area, search, true, input.RecipientType);
+                    Reason.NotInList, area, search, true, input.RecipientType);
             }
 
             string domain = inputSplit[1];
@@ -47,12 +47,12 @@ namespace Zenvelia.SDK.Office.Recipients
             if (compareDomain == search)
             {
                 return new RecipientObject(input.Name, input.Mail,
-                    Reason.INVALID, area, search, false, input.RecipientType);
+                    Reason.Domain, area, search, false, input.RecipientType);
             }
             else
             {
                 return new RecipientObject(input.Name, input.Mail,
-                    Reason.NOTALLOWED, area, search, true, input.RecipientType);
+                    Reason.NotInList, area, search, true, input.RecipientType);
             }
         }
 

@@ -41,7 +41,7 @@ namespace Zenvelia.SDK.Office.Recipients
                 // Appointments bypass the domain results and mark every gathered recipient as
                 // external with intercept set. The domain checks above still run and fill
                 // recipientResult.
-                return foundRecipients.Select(x => new RecipientObject(x.Name, x.Mail, Reason.Default, Area.External, "", true, x.RecipientType)).ToList();
+                return foundRecipients.Select(x => new RecipientObject(x.Name, x.Mail, Reason.NotInList, Area.External, "", true, x.RecipientType)).ToList();
             }
 
             return recipientResult;

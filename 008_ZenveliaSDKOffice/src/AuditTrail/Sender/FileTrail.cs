@@ -1,3 +1,7 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Newtonsoft.Json;
 using Zenvelia.SDK.Office.AuditTrail.Objects;
 
 namespace Zenvelia.SDK.Office.AuditTrail.Sender
@@ -14,10 +18,19 @@ namespace Zenvelia.SDK.Office.AuditTrail.Sender
         }
 
         /// <summary>
-        /// Has no effect yet.
+        /// Writes the trail as one JSON file into the export folder; an empty export path means
+        /// the add-in's own AuditTrail folder.
         /// </summary>
         public void Send(MailTrailObject item)
         {
+            var folder = string.IsNullOrEmpty(_exportPath)
+                ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zenvelia", "AuditTrail")
+                : _exportPath;
+            Directory.CreateDirectory(folder);
+
+            var file = Path.Combine(folder, $"{item.Sent:yyyyMMddHHmmssfff}.json");
+            File.WriteAllText(file, JsonConvert.SerializeObject(item, Formatting.Indented));
+            Trace.WriteLine($"Audit Trail. Written to {file}");
         }
     }
 }

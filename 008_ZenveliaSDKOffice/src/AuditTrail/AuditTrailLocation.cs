@@ -1,0 +1,8 @@
+namespace Zenvelia.SDK.Office.AuditTrail
+{
+    public enum AuditTrailLocation
+    {
+        File,
+        Http
+    }
+}
