@@ -1,3 +1,4 @@
+using System;
 using Zenvelia.Data.Logging;
 using System.Threading;
 
@@ -34,10 +35,15 @@ namespace Zenvelia.Data
                 await manager.Find().ConfigureAwait(false);
                 manager.Get();
             }
+            catch (Exception ex)
+            {
+                // An exception leaving an async void method ends the process, so a failed cycle
+                // is only logged.
+                Logger.TraceLine($"Background-sync Activity: {ex.Message}");
+            }
             finally
             {
-                // Rearms in finally so an exception still schedules the next tick; async void
-                // means that exception is otherwise unobserved.
+                // Rearms in finally so a failed cycle still schedules the next tick.
                 _timer?.Change(_interval, -1);
             }
         }

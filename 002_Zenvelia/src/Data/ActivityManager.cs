@@ -38,14 +38,14 @@ namespace Zenvelia.Data
 
         public ActivityManager()
         {
-            eventHandler += new Notification.NotificationEventHandler(Activity_eventHandler);
+            eventHandler += new SDK.Support.Notification.NotificationEventHandler(Activity_eventHandler);
         }
 
         /// <summary>
         /// Gets the current Activity Data
         /// </summary>
         /// <returns></returns>
-        private List<ActivityObject> GetData()
+        public List<ActivityObject> GetData()
         {
             if (!File.Exists(_roamingFolderActivityDb))
             {
@@ -58,7 +58,7 @@ namespace Zenvelia.Data
             return JsonConvert.DeserializeObject<List<ActivityObject>>(File.ReadAllText(_roamingFolderActivityDb));
         }
 
-        private event Notification.NotificationEventHandler eventHandler;
+        private event SDK.Support.Notification.NotificationEventHandler eventHandler;
 
         /// <summary>
         /// Saves the current Activity Data
@@ -101,7 +101,7 @@ namespace Zenvelia.Data
                 {
                     // The handler is attached in the constructor, so this invocation never sees a
                     // null event.
-                    eventHandler(this, new Notification.NotificationEventArgs("Zenvelia Outlook", $"There are {neededFileActivity} new activities for shared files with Outlook."));
+                    eventHandler(this, new SDK.Support.Notification.NotificationEventArgs("Zenvelia Outlook", $"There are {neededFileActivity} new activities for shared files with Outlook."));
                 }
 
                 var neededFolderActivity = currentActivityObjects
@@ -113,7 +113,7 @@ namespace Zenvelia.Data
 
                 if (neededFolderActivity > 0)
                 {
-                    eventHandler(this, new Notification.NotificationEventArgs("Zenvelia Outlook", $"There are {neededFolderActivity} new activities for public shares with Outlook."));
+                    eventHandler(this, new SDK.Support.Notification.NotificationEventArgs("Zenvelia Outlook", $"There are {neededFolderActivity} new activities for public shares with Outlook."));
                 }
             }
 
@@ -123,7 +123,7 @@ namespace Zenvelia.Data
             File.WriteAllText(_roamingFolderActivityDb, stringData);
         }
 
-        private void Activity_eventHandler(object source, Notification.NotificationEventArgs e)
+        private void Activity_eventHandler(object source, SDK.Support.Notification.NotificationEventArgs e)
         {
             e.Send();
         }

@@ -34,8 +34,8 @@ namespace Zenvelia.Data
             return Generate(type);
         }
         /// <summary>
-        /// Any type other than ShareFolder or Drive yields null, and Insert would then fail on
-        /// html.Contains.
+        /// Any type other than ShareFolder, ShareFiles or Drive yields null, and Insert would then
+        /// fail on html.Contains.
         /// </summary>
         private string Generate(NextType type)
         {
@@ -44,6 +44,7 @@ namespace Zenvelia.Data
             {
                 case NextType.ShareFolder:
                     return GenerateHtml(DynamicSettings.Settings.ShareFolderHtml);
+                case NextType.ShareFiles:
                 case NextType.Drive:
                     return GenerateHtml(DynamicSettings.Settings.UploadFilesHtml);
             }

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Outlook;
 using Zenvelia.Data.Logging;
 using Zenvelia.Forms;
-using Action = Microsoft.Office.Interop.Outlook.Action;
 using Exception = System.Exception;
 
 namespace Zenvelia.Data

@@ -1,10 +1,8 @@
-using Zenvelia.Language;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Security.Cryptography;
-using Zenvelia.Data.Service;
 
 namespace Zenvelia.Data
 {

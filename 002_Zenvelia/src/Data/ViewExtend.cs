@@ -50,8 +50,11 @@ namespace Zenvelia.Data
                 var uniqueName = _no.ShareName;
                 var sr = await Task.Run(() => napir.CreateShare(uniqueName, _no.Password, _no.ExpirationDate, _type));
 
-                // An empty result means no share was created. The method then skips the rest and
-                // still returns true.
+                // An empty result means no share was created, so the share has failed.
+                if (sr.Count == 0)
+                {
+                    return false;
+                }
                 if (sr.Count > 0)
                 {
                     _no.ShareUrl = sr["url"];

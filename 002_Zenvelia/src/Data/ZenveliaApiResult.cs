@@ -49,7 +49,7 @@ namespace Zenvelia.Data
             String date = DateTime.Now.ToString("yyyyMMdd");
             String date_expire = "";
             date_expire = expdate.ToString("yyyyMMdd");
-            if (ntype == NextType.Default)
+            if (ntype != NextType.ShareFolder)
             {
                 path = DynamicSettings.Settings.pathUploadFiles;
             }
@@ -77,9 +77,9 @@ namespace Zenvelia.Data
             }
             
             ZenveliaApi api = new ZenveliaApi(_zenveliaUrl, _username, _password, sharepassword, newdir + name, date_expire);
-            // Default shares use the ShareTransaction request and every other type uses ShareLink,
+            // File shares use the ShareTransaction request and a public folder uses ShareLink,
             // matching the upload versus public base folder chosen above.
-            string result = api.ExecuteApi((ntype == NextType.Default)?ApiRequest.Type.ShareTransaction:ApiRequest.Type.ShareLink);
+            string result = api.ExecuteApi((ntype != NextType.ShareFolder)?ApiRequest.Type.ShareTransaction:ApiRequest.Type.ShareLink);
             try
             {
                 XmlDocument document = new XmlDocument();

@@ -34,13 +34,13 @@ namespace Zenvelia.Forms
 
             btApply.Background = (SolidColorBrush)new BrushConverter().ConvertFrom(DynamicSettings.Settings.BackgroundColor);
             btApply.Foreground = (SolidColorBrush)new BrushConverter().ConvertFrom(DynamicSettings.Settings.TextColor);
-            lblExplanation.Text = Zenvelia.Language.Translations.lblExplExpDate;
+            lblExplanation.Text = Zenvelia.Data.Language.Translations.lblExplExpDate;
 
-            btApply.Content = Zenvelia.Language.Translations.btApply;
-            btDay.Content = Zenvelia.Language.Translations.btDay;
-            btWeek.Content = Zenvelia.Language.Translations.btWeek;
-            btMonth.Content = Zenvelia.Language.Translations.btMonth;
-            btDefault.Content = Zenvelia.Language.Translations.btDefault;
+            btApply.Content = Zenvelia.Data.Language.Translations.btApply;
+            btDay.Content = Zenvelia.Data.Language.Translations.btDay;
+            btWeek.Content = Zenvelia.Data.Language.Translations.btWeek;
+            btMonth.Content = Zenvelia.Data.Language.Translations.btMonth;
+            btDefault.Content = Zenvelia.Data.Language.Translations.btDefault;
         }
 
 
@@ -87,7 +87,7 @@ namespace Zenvelia.Forms
             if(DataPicker.SelectedDate < DateTime.Now)
             {
                 DataPicker.SelectedDate = DateTime.Now.AddHours(1);
-                MessageBox.Show(Zenvelia.Language.Translations.expDatePast);
+                MessageBox.Show(Zenvelia.Data.Language.Translations.expDatePast);
             }
         }
     }

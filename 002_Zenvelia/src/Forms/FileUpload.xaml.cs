@@ -335,7 +335,7 @@ namespace Zenvelia.Forms
             {
                 // A generated name is filled in first so the dialog opens with a proposal the user
                 // can edit.
-                _no.ShareName = UniqueFileName.Create();
+                _no.ShareName = SDK.Support.FolderNaming.FromDefault();
             }
 
             MainWindow mw = new MainWindow("SetShareNameControl", _no);
@@ -414,7 +414,7 @@ namespace Zenvelia.Forms
         {
             Logger.TraceLine("Validating Available Space");
 
-            WebDav wd = new WebDav(DynamicSettings.Settings.Url, DynamicSettings.Settings.WebDav, DynamicSettings.Settings.Username, DynamicSettings.Settings.Password);
+            Data.WebDav wd = new Data.WebDav(DynamicSettings.Settings.Url, DynamicSettings.Settings.WebDav, DynamicSettings.Settings.Username, DynamicSettings.Settings.Password);
 
             // The quota is refreshed from the server on every check, so the result reflects the
             // files now in the list.
@@ -543,7 +543,7 @@ namespace Zenvelia.Forms
                 if (String.IsNullOrWhiteSpace(_no.ShareName))
                 {
                     // The share name is set before upload, so the upload always has a name.
-                    _no.ShareName = UniqueFileName.Create();
+                    _no.ShareName = SDK.Support.FolderNaming.FromDefault();
                 }
 
                 // Block all controls.

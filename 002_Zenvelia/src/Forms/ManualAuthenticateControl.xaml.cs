@@ -35,7 +35,7 @@ namespace Zenvelia.Forms
                     // which Close and MessageBox need.
                     if (await System.Threading.Tasks.Task.Run(() => _napir.GetConfiguration()))
                         Window.GetWindow(this).Close();
-                    else MessageBox.Show(Zenvelia.Language.Translations.setupIncorrect);
+                    else MessageBox.Show(Zenvelia.Data.Language.Translations.setupIncorrect);
                 }
             }
         }

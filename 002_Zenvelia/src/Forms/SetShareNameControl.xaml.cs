@@ -21,8 +21,8 @@ namespace Zenvelia.Forms
             // the cast throws.
             btn_Apply.Background = (SolidColorBrush)(new BrushConverter().ConvertFrom(DynamicSettings.Settings.BackgroundColor));
             btn_Apply.Foreground = (SolidColorBrush)(new BrushConverter().ConvertFrom(DynamicSettings.Settings.TextColor));
-            lbl_Explanation.Text = Zenvelia.Language.Translations.lblShareName;
-            btn_Apply.Content = Zenvelia.Language.Translations.btApply;
+            lbl_Explanation.Text = Zenvelia.Data.Language.Translations.lblShareName;
+            btn_Apply.Content = Zenvelia.Data.Language.Translations.btApply;
             tbx_ShareName.Text = no.ShareName;
             // The shared NextObject is changed in place, so the caller sees the chosen ShareName
             // after the window closes.
@@ -34,7 +34,7 @@ namespace Zenvelia.Forms
         {
             if(!String.IsNullOrWhiteSpace(tbx_ShareName.Text))
             {
-                var webDav = new WebDav(DynamicSettings.Settings.Url, DynamicSettings.Settings.WebDav, DynamicSettings.Settings.Username, DynamicSettings.Settings.Password);
+                var webDav = new Data.WebDav(DynamicSettings.Settings.Url, DynamicSettings.Settings.WebDav, DynamicSettings.Settings.Username, DynamicSettings.Settings.Password);
 
                 // A true result from ExistingFolder accepts the typed name. The folder checked is
                 // the upload path plus, when DateAddition is true, today's date as yyyyMMdd and a
@@ -42,9 +42,9 @@ namespace Zenvelia.Forms
                 if (webDav.ExistingFolder(DynamicSettings.Settings.pathUploadFiles + "/", (DynamicSettings.Settings.DateAddition == true ? DateTime.Now.ToString("yyyyMMdd") + "/" : ""), tbx_ShareName.Text))
                     _no.ShareName = tbx_ShareName.Text;
                 else
-                    if(System.Windows.MessageBox.Show(String.Format(Zenvelia.Language.Translations.dialogShareNameTextInUse, tbx_ShareName.Text), Zenvelia.Language.Translations.dialogShareNameTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                    if(System.Windows.MessageBox.Show(String.Format(Zenvelia.Data.Language.Translations.dialogShareNameTextInUse, tbx_ShareName.Text), Zenvelia.Data.Language.Translations.dialogShareNameTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
-                        _no.ShareName = UniqueFileName.Create();
+                        _no.ShareName = SDK.Support.FolderNaming.FromDefault();
                         Window.GetWindow(this).Close();
                     }
                     else
@@ -60,9 +60,9 @@ namespace Zenvelia.Forms
             {
                 // Blank or whitespace-only names land here. Answering No leaves the dialog open
                 // with the text unchanged.
-                if (System.Windows.MessageBox.Show(Zenvelia.Language.Translations.dialogShareNameNoName, Zenvelia.Language.Translations.dialogShareNameTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (System.Windows.MessageBox.Show(Zenvelia.Data.Language.Translations.dialogShareNameNoName, Zenvelia.Data.Language.Translations.dialogShareNameTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    _no.ShareName = UniqueFileName.Create();
+                    _no.ShareName = SDK.Support.FolderNaming.FromDefault();
                     Window.GetWindow(this).Close();
                 }
             }

@@ -30,7 +30,7 @@ namespace Zenvelia.Forms
         {
             if (!string.IsNullOrWhiteSpace(tbx_ShareName.Text))
             {
-                var webDav = new WebDav(DynamicSettings.Settings.Url, DynamicSettings.Settings.WebDav, DynamicSettings.Settings.Username, DynamicSettings.Settings.Password);
+                var webDav = new Data.WebDav(DynamicSettings.Settings.Url, DynamicSettings.Settings.WebDav, DynamicSettings.Settings.Username, DynamicSettings.Settings.Password);
 
                 // The date segment is added only when DateAddition is true, so the name is checked
                 // under the public share path plus today's yyyyMMdd folder. The typed text is
@@ -44,7 +44,7 @@ namespace Zenvelia.Forms
                     var answer = MessageBox.Show(string.Format(Data.Language.Translations.dialogShareNameTextInUse, tbx_ShareName.Text), Data.Language.Translations.dialogShareNameTitle, MessageBoxButton.YesNo);
                     if (answer == MessageBoxResult.Yes)
                     {
-                        _no.ShareName = UniqueFileName.Create();
+                        _no.ShareName = SDK.Support.FolderNaming.FromDefault();
                         Window.GetWindow(this).Close();
                     }
                     else
@@ -64,7 +64,7 @@ namespace Zenvelia.Forms
             var answer2 = MessageBox.Show(Data.Language.Translations.dialogShareNameNoName,Data.Language.Translations.dialogShareNameTitle, MessageBoxButton.YesNo);
             if (answer2 == MessageBoxResult.Yes)
             {
-                _no.ShareName = UniqueFileName.Create();
+                _no.ShareName = SDK.Support.FolderNaming.FromDefault();
                 Window.GetWindow(this).Close();
             }
         }

@@ -49,7 +49,7 @@ namespace Zenvelia.Forms
             lblOutlookAttachment.Content = Zenvelia.Data.Language.Translations.OutlookAttachmentMode;
             // When the default enforces a password, the override toggle is locked but still shows
             // the current state.
-            if (DynamicSettings.Settings.DefaultEnforcePassword)
+            if (Convert.ToBoolean(DynamicSettings.Settings.DefaultEnforcePassword))
             {
                 btToggle.IsEnabled = false;
             }

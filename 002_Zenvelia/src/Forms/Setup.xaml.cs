@@ -19,8 +19,8 @@ namespace Zenvelia.Forms
             // An unparseable colour string makes ConvertFrom throw, failing construction.
             this.btConnect.Background = (SolidColorBrush)new BrushConverter().ConvertFrom(DynamicSettings.Settings.BackgroundColor);
             this.btConnect.Foreground = (SolidColorBrush)new BrushConverter().ConvertFrom(DynamicSettings.Settings.TextColor);
-            this.btConnect.Content = Language.Translations.btConnect;
-            this.lblUrl.Content = Language.Translations.lblUrl;
+            this.btConnect.Content = Data.Language.Translations.btConnect;
+            this.lblUrl.Content = Data.Language.Translations.lblUrl;
 
         }
 

@@ -25,11 +25,11 @@ namespace Zenvelia.Forms
             // throws while the panel is being built.
             btUpload.Background = (SolidColorBrush)new BrushConverter().ConvertFrom(DynamicSettings.Settings.BackgroundColor);
             btUpload.Foreground = (SolidColorBrush)new BrushConverter().ConvertFrom(DynamicSettings.Settings.TextColor);
-            btUpload.Content = Zenvelia.Language.Translations.btUploadSF;
-            lblExplanation.Text = Zenvelia.Language.Translations.lblExplSF;
-            btn_ShareName.Content = new TextBlock { TextWrapping = TextWrapping.Wrap, Text = Zenvelia.Language.Translations.btShareName };
-            btn_Password.Content = new TextBlock { TextWrapping = TextWrapping.Wrap, Text = Zenvelia.Language.Translations.btPassword };
-            btExpire.Content = new TextBlock { TextWrapping = TextWrapping.Wrap, Text = Zenvelia.Language.Translations.btExpire };
+            btUpload.Content = Zenvelia.Data.Language.Translations.btUploadSF;
+            lblExplanation.Text = Zenvelia.Data.Language.Translations.lblExplSF;
+            btn_ShareName.Content = new TextBlock { TextWrapping = TextWrapping.Wrap, Text = Zenvelia.Data.Language.Translations.btShareName };
+            btn_Password.Content = new TextBlock { TextWrapping = TextWrapping.Wrap, Text = Zenvelia.Data.Language.Translations.btPassword };
+            btExpire.Content = new TextBlock { TextWrapping = TextWrapping.Wrap, Text = Zenvelia.Data.Language.Translations.btExpire };
             btn_Password.IsEnabled = false;
             btn_ShareName.IsEnabled = false;
         }
@@ -75,7 +75,7 @@ namespace Zenvelia.Forms
 
         private void btn_ShareName_Click(object sender, RoutedEventArgs e)
         {
-            if (string.IsNullOrWhiteSpace(_no.ShareName)) _no.ShareName = UniqueFileName.Create();
+            if (string.IsNullOrWhiteSpace(_no.ShareName)) _no.ShareName = SDK.Support.FolderNaming.FromDefault();
             MainWindow mw = new MainWindow("SetShareNameControl2", _no);
             mw.ShowDialog();
         }
@@ -84,7 +84,7 @@ namespace Zenvelia.Forms
         {
             // An empty or whitespace share name is replaced with a generated one before upload, so
             // the share always has a name.
-            if (string.IsNullOrWhiteSpace(_no.ShareName)) _no.ShareName = UniqueFileName.Create();
+            if (string.IsNullOrWhiteSpace(_no.ShareName)) _no.ShareName = SDK.Support.FolderNaming.FromDefault();
             BlockControls();
             if (Convert.ToBoolean(DynamicSettings.Settings.DefaultAlways))
             {

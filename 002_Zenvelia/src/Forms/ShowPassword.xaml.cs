@@ -1,5 +1,5 @@
 using Zenvelia.Data;
-using Zenvelia.Data.Notification;
+using static Zenvelia.SDK.Support.Notification;
 using System.Windows;
 using System.Windows.Controls;
 
