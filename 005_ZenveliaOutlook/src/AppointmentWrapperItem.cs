@@ -1,13 +1,9 @@
-using Zenvelia.Extensions;
 using Zenvelia.SDK.Logging;
-using Zenvelia.SDK.Logging.Extensions;
-using Zenvelia.SDK.Logging.Log4Net;
 using Zenvelia.SDK.Office.Mail;
 using Zenvelia.SDK.Support;
 using Zenvelia.SDK.Support.Settings;
 
 
-using Extensions = Zenvelia.Extensions;
 
 using Zenvelia.SDK.UI;
 
@@ -23,6 +19,8 @@ namespace Zenvelia.Outlook
 
         public AppointmentWrapperItem(Outlook.Inspector inspector) : base(inspector)
         {
+            Item = (Outlook.AppointmentItem)inspector.CurrentItem;
+            ((Outlook.ItemEvents_10_Event)Item).Send += Send_Mail;
         }
 
         public Outlook.AppointmentItem Item { get; private set; }

@@ -1,19 +1,15 @@
-using Zenvelia.Extensions;
 using Zenvelia.SDK.Licensing;
 using Zenvelia.SDK.Logging;
-using Zenvelia.SDK.Logging.Extensions;
-using Zenvelia.SDK.Logging.Log4Net;
 using Zenvelia.SDK.Office;
-using Zenvelia.SDK.Office.ErrorTranslations;
 using Zenvelia.SDK.Office.Mail;
 using Zenvelia.SDK.Support;
 using Zenvelia.SDK.Support.ContentBody;
-using Zenvelia.SDK.Support.Notification;
+using static Zenvelia.SDK.Support.Notification;
 using Zenvelia.SDK.Support.Objects;
 using Zenvelia.SDK.Support.Settings;
 using Zenvelia.SDK.UI;
 using Zenvelia.SDK.UI.Content.Language;
-using Zenvelia.SDK.UI.FileShare;
+using Zenvelia.SDK.UI.FileTransfer;
 
 
 using System;
@@ -120,39 +116,7 @@ namespace Zenvelia.Outlook
                     // before the upload dialog opens.
                     Item.Save();
 
-                    // Embedded files stay in the mail and are not offered for upload.
-                    FileShareExplorer fShareUcEditor = new FileShareExplorer(ss, omShareViaZenveLia.Files.Where(x => !x.IsEmbedded).Select(x => new DataObject(SourceType.SourceFile, x.Path, x.IsVisible)).ToList(), accountsObjects, useInternalNavigation: false);
-                    MainWindow fShareEditor = new MainWindow(fShareUcEditor, DefinitionTranslations.sharefiles);
-                    fShareEditor.ShowDialog();
-
-                    // A secure mail goes out only after its body and signature are set and the
-                    // license allows it; otherwise cancelSend stays false and the mail is sent
-                    // without them.
-                    if (fShareUcEditor.Status == SDK.Networking.FileUploadStatus.Uploaded)
-                    {
-                        if (cancelMail == OutlookMailSendType.SecureMail)
-                        {
-                            if (LicenseManager.Instance.IsSecureMailEnabled)
-                            {
-                                new Zenvelia.Outlook.MailShareResultWrapper().ParseResult(RegistryManager.Instance.Holder.HtmlSnippetSecureMail, Item, fShareUcEditor.ShareResult, fShareUcEditor.ShareSetting, OutlookMailSendType.SecureMail, _autoUpload, fShareUcEditor.fileObjects);
-                                using (Zenvelia.SDK.Office.Mail.Signature signature = new Zenvelia.SDK.Office.Mail.Signature(Item))
-                                    signature.InsertSignature();
-
-                                cancelSend = false;
-                            }
-                        }
-                        else
-                        {
-                            // For a plain upload the link is inserted and the send is cancelled so
-                            // the user can review the mail before sending.
-                            new Zenvelia.Outlook.MailShareResultWrapper().ParseResult(RegistryManager.Instance.Holder.HtmlSnippetUploadFiles, Item, fShareUcEditor.ShareResult, fShareUcEditor.ShareSetting, OutlookMailSendType.UploadFiles, _autoUpload, fShareUcEditor.fileObjects);
-                            cancelSend = true;
-                        }
-                    }
-                    else
-                        cancelSend = true;
-
-                    fShareUcEditor = null;
+                    cancelSend = Share(Item, ss, omShareViaZenveLia, accountsObjects, cancelMail);
                 }
                 return cancelSend;
             }
@@ -161,6 +125,49 @@ namespace Zenvelia.Outlook
                 Trace.WriteLine("SendMail: " + ex.Message + " " + ex.StackTrace);
                 return true;
             }
+        }
+
+        /// <summary>
+        /// Opens the upload dialog on the files to share and writes its result into the item;
+        /// returns true to cancel sending. Kept apart from SendMail because the dialog is WPF.
+        /// </summary>
+        private bool Share(OutlookWrapperItem Item, ShareSetting ss, OutlookMailSend omShareViaZenveLia, List<SDK.UI.Guests.AccountObject> accountsObjects, OutlookMailSendType cancelMail)
+        {
+            bool cancelSend = false;
+            // Embedded files stay in the mail and are not offered for upload.
+            FileTransferExplorer fShareUcEditor = new FileTransferExplorer(ss, omShareViaZenveLia.Files.Where(x => !x.IsEmbedded).Select(x => new DataObject(SourceType.LocalFile, x.Path, x.IsVisible)).ToList(), accountsObjects, useInternalNavigation: false);
+            MainWindow fShareEditor = new MainWindow(fShareUcEditor, DefinitionTranslations.sharefiles);
+            fShareEditor.ShowDialog();
+
+            // A secure mail goes out only after its body and signature are set and the
+            // license allows it; otherwise cancelSend stays false and the mail is sent
+            // without them.
+            if (fShareUcEditor.Status == SDK.Networking.FileUploadStatus.Done)
+            {
+                if (cancelMail == OutlookMailSendType.SecureMail)
+                {
+                    if (LicenseManager.Instance.IsSecureMailEnabled)
+                    {
+                        new Zenvelia.Outlook.MailShareResultWrapper().ParseResult(RegistryManager.Instance.Holder.HtmlSnippetSecureMail, Item, fShareUcEditor.ShareResult, fShareUcEditor.ShareSetting, OutlookMailSendType.SecureMail, _autoUpload, fShareUcEditor.fileObjects);
+                        using (Zenvelia.SDK.Office.Mail.Signature signature = new Zenvelia.SDK.Office.Mail.Signature(Item))
+                            signature.InsertSignature();
+
+                        cancelSend = false;
+                    }
+                }
+                else
+                {
+                    // For a plain upload the link is inserted and the send is cancelled so
+                    // the user can review the mail before sending.
+                    new Zenvelia.Outlook.MailShareResultWrapper().ParseResult(RegistryManager.Instance.Holder.HtmlSnippetUploadFiles, Item, fShareUcEditor.ShareResult, fShareUcEditor.ShareSetting, OutlookMailSendType.UploadFiles, _autoUpload, fShareUcEditor.fileObjects);
+                    cancelSend = true;
+                }
+            }
+            else
+                cancelSend = true;
+
+            fShareUcEditor = null;
+            return cancelSend;
         }
 
         private void MailEventHandler_eventHandler(object source, NotificationEventArgs e)

@@ -1,24 +1,17 @@
-using Zenvelia.Extensions;
 using Zenvelia.SDK.Logging;
-using Zenvelia.SDK.Logging.Extensions;
-using Zenvelia.SDK.Logging.Log4Net;
 using Zenvelia.SDK.Networking.Objects;
 using Zenvelia.SDK.Office;
-using Zenvelia.SDK.Office.ErrorTranslations;
 using Zenvelia.SDK.Office.Mail;
 using Zenvelia.SDK.Office.Objects;
 using Zenvelia.SDK.Office.Recipients;
 using Zenvelia.SDK.Support;
 using Zenvelia.SDK.Support.Content;
 using Zenvelia.SDK.Support.ContentBody;
-using Zenvelia.SDK.Support.CustomErrorPages;
-using Zenvelia.SDK.Support.Notification;
+using static Zenvelia.SDK.Support.Notification;
 using Zenvelia.SDK.Support.Objects;
 using Zenvelia.SDK.Support.Settings;
 using Zenvelia.SDK.UI;
 using Zenvelia.SDK.UI.Content.Language;
-using Zenvelia.SDK.UI.FileShare;
-using Zenvelia.SDK.UI.Resources;
 using Newtonsoft.Json;
 
 
@@ -106,12 +99,12 @@ namespace Zenvelia.Outlook
                 Trace.WriteLine("Parsing data, after insert.");
 
                 // A password mail is prepared only when a password exists and the send mode is not
-                // DontSend.
-                if (RegistryManager.Instance.Holder.SendMode != PasswordSendMode.DontSend &&
+                // CurrentMail.
+                if (RegistryManager.Instance.Holder.SendMode != PasswordSendMode.CurrentMail &&
                     !string.IsNullOrEmpty(ShareSetting.Password))
                 {
-                    if (RegistryManager.Instance.Holder.SendMode == PasswordSendMode.SendToAll ||
-                        RegistryManager.Instance.Holder.SendMode == PasswordSendMode.OnlyInternalRecipients)
+                    if (RegistryManager.Instance.Holder.SendMode == PasswordSendMode.Separate ||
+                        RegistryManager.Instance.Holder.SendMode == PasswordSendMode.Seperate)
                     {
                         var newPasswordMail =
                             (Outlook.MailItem)
@@ -174,7 +167,7 @@ namespace Zenvelia.Outlook
                     RegistryManager.Instance.Holder.PasswordDialog == PasswordDialog.ClipboardCopy &&
                     !string.IsNullOrEmpty(ShareSetting.Password))
                 {
-                    System.Windows.Clipboard.SetText(ShareSetting.Password);
+                    System.Windows.Forms.Clipboard.SetText(ShareSetting.Password);
                 }
 
                 using (StorageItem mailStorageItem = new StorageItem(mailItem))

@@ -1,26 +1,21 @@
-using Zenvelia.Extensions;
+using Microsoft.Office.Core;
+using Zenvelia.Outlook.TaskPane;
+using Zenvelia.SDK.Licensing;
 using Zenvelia.SDK.Logging;
-using Zenvelia.SDK.Logging.Extensions;
-using Zenvelia.SDK.Logging.Log4Net;
 using Zenvelia.SDK.Office;
-using Zenvelia.SDK.Office.ErrorTranslations;
 using Zenvelia.SDK.Office.Mail;
 using Zenvelia.SDK.Office.Recipients;
 using Zenvelia.SDK.Support;
 using Zenvelia.SDK.Support.ContentBody;
-using Zenvelia.SDK.Support.CustomErrorPages;
-using Zenvelia.SDK.Support.Notification;
 using Zenvelia.SDK.Support.Objects;
 using Zenvelia.SDK.Support.Settings;
 using Zenvelia.SDK.UI;
 using Zenvelia.SDK.UI.Content.Language;
-using Zenvelia.SDK.UI.FileShare;
-using Zenvelia.SDK.UI.Resources;
 using Newtonsoft.Json;
 
-using Extensions = Zenvelia.Extensions;
 
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -38,6 +33,32 @@ namespace Zenvelia.Outlook
 
         public MailWrapperItem(Outlook.Inspector inspector) : base(inspector)
         {
+            Item = (Outlook.MailItem)inspector.CurrentItem;
+            ((Outlook.ItemEvents_10_Event)Item).Send += Send_Mail;
+            if (LicenseManager.Instance.IsActivityTrackerEnabled)
+                AddTaskPane(inspector);
+        }
+
+        /// <summary>
+        /// The activity pane of a shared mail, docked on top at the screen's scale.
+        /// </summary>
+        private void AddTaskPane(Outlook.Inspector inspector)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(new StorageItem(WrapperItem).GetProperty("zenveliashareid")))
+                    return;
+                taskPane = Globals.ThisAddIn.CustomTaskPanes.Add(new ZenveliaActivityTaskPane(Item), "Zenvelia", inspector);
+                taskPane.DockPosition = MsoCTPDockPosition.msoCTPDockPositionTop;
+                taskPane.DockPositionRestrict = MsoCTPDockPositionRestrict.msoCTPDockPositionRestrictNoChange;
+                taskPane.Height = (int)(50 * GetFactor());
+                taskPane.VisibleChanged += TaskPane_VisibleChanged;
+                ShowTaskPane();
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteLine("MailWrapperItem: task pane " + ex.Message);
+            }
         }
 
         public Outlook.MailItem Item { get; private set; }

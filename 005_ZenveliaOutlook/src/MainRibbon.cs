@@ -1,11 +1,20 @@
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Outlook;
 using Zenvelia.SDK.Licensing;
+using Zenvelia.SDK.Networking;
+using Zenvelia.SDK.Office;
+using Zenvelia.SDK.Office.Mail;
+using Zenvelia.SDK.Support;
 using Zenvelia.SDK.Support.Objects;
 using Zenvelia.SDK.Support.Settings;
 using Zenvelia.SDK.UI;
 using Zenvelia.SDK.UI.Content.Language;
+using Zenvelia.SDK.UI.FileTransfer;
+using Zenvelia.SDK.UI.Settings;
+using Zenvelia.SDK.UI.SupportControls;
+using Zenvelia.SDK.UI.Talk;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
@@ -13,6 +22,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Threading.Tasks;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace Zenvelia.Outlook
@@ -35,7 +45,7 @@ namespace Zenvelia.Outlook
             if (control.Tag.ToString() == "ZenveliaTalk")
                 return RegistryManager.Instance.Holder.TalkEnabled;
             else
-                return RegistryManager.Instance.Holder.Status != AddinStatus.LOGGED_OUT;
+                return RegistryManager.Instance.Holder.Status != AddinStatus.First;
         }
         public string GetLabel(Microsoft.Office.Core.IRibbonControl control)
         {
@@ -88,7 +98,7 @@ namespace Zenvelia.Outlook
                     return RegistryManager.Instance.Holder.TalkEnabled;
 
                 default:
-                    return RegistryManager.Instance.Holder.Status != AddinStatus.LOGGED_OUT;
+                    return RegistryManager.Instance.Holder.Status != AddinStatus.First;
             }
         }
 
@@ -105,6 +115,39 @@ namespace Zenvelia.Outlook
         public bool GetEnabled(IRibbonControl control)
         {
             return true;
+        }
+
+        /// <summary>
+        /// The buttons' action. The share dialogs put their result into the open item through
+        /// MailShareResultWrapper, as the send path does.
+        /// </summary>
+        public async void OnAction(IRibbonControl control)
+        {
+            try
+            {
+                switch (control.Tag)
+                {
+                    case "btUploadFiles":
+                        ShareFiles(GetItem(control));
+                        break;
+
+                    case "btPublicShare":
+                        await SharePublicFolder(GetItem(control));
+                        break;
+
+                    case "btZenveliaTalk":
+                        StartTalk(GetItem(control));
+                        break;
+
+                    default:
+                        new MainWindow(new SettingsControl(), DefinitionTranslations.Settings).ShowDialog();
+                        break;
+                }
+            }
+            catch (System.Exception ex)
+            {
+                Trace.WriteLine("OnAction " + control.Tag + ": " + ex.Message);
+            }
         }
 
         #endregion Events
@@ -129,6 +172,69 @@ namespace Zenvelia.Outlook
             else
             {
                 return ItemType.Appointment;
+            }
+        }
+
+        private OutlookWrapperItem GetItem(IRibbonControl control)
+        {
+            // A compose window gives its item; the explorer gives the reply written inline.
+            var item = control.Context is Inspector inspector ? inspector.CurrentItem : (control.Context as Explorer)?.ActiveInlineResponse;
+            if (CheckItem(item) == ItemType.Mail)
+                return new OutlookWrapperItem((MailItem)item);
+            return new OutlookWrapperItem((AppointmentItem)item);
+        }
+
+        private void ShareFiles(OutlookWrapperItem item)
+        {
+            var holder = RegistryManager.Instance.Holder;
+            var shareSetting = new ShareSetting(holder.PathUploadFiles, holder.DateAddition);
+            shareSetting.Set(ZenveliaSettingsCache.Instance, item.Subject);
+
+            var explorer = new FileTransferExplorer(shareSetting);
+            new MainWindow(explorer, DefinitionTranslations.sharefiles).ShowDialog();
+
+            if (explorer.Status == FileUploadStatus.Done)
+                new MailShareResultWrapper().ParseResult(holder.HtmlSnippetUploadFiles, item, explorer.ShareResult, explorer.ShareSetting, OutlookMailSendType.UploadFiles, false, explorer.fileObjects);
+        }
+
+        /// <summary>
+        /// Makes a folder named after the subject, shared by a link that takes uploads.
+        /// </summary>
+        private async Task SharePublicFolder(OutlookWrapperItem item)
+        {
+            var holder = RegistryManager.Instance.Holder;
+            var shareSetting = new ShareSetting(holder.PathPublicShare, holder.DateAddition);
+            shareSetting.Set(ZenveliaSettingsCache.Instance, item.Subject);
+            new MainWindow(new GenericSupportControl(shareSetting, GenericSupportControlType.SetShareName), DefinitionTranslations.sharepublicfolder).ShowDialog();
+
+            var webDav = new SDK.Networking.WebDav(holder.UserId);
+            await webDav.ValidateBasePath(shareSetting.BasePath);
+            await webDav.FolderCreate(shareSetting.BasePath, shareSetting.Name);
+
+            var share = await new OcsApiShares().CreatePublicShareAsync(shareSetting.BasePath + shareSetting.Name, shareSetting.Password, shareSetting.ExpirationDate);
+            if (share != null)
+                new MailShareResultWrapper().ParseResult(holder.HtmlSnippetPublicShare, item, share, shareSetting, OutlookMailSendType.PublicShare, false);
+        }
+
+        private void StartTalk(OutlookWrapperItem item)
+        {
+            var recipients = new List<string>();
+            foreach (Recipient recipient in item.Recipients)
+                recipients.Add(recipient.Address);
+
+            var talk = new TalkControl(item.Subject, recipients);
+            if (RegistryManager.Instance.Holder.GenerateTalkPassword)
+                talk.Generate();
+            new MainWindow(talk, "Zenvelia Talk").ShowDialog();
+
+            if (talk.Success)
+            {
+                var url = RegistryManager.Instance.Holder.Url + "index.php/call/" + talk.Result.Token;
+                var html = $"<p>Zenvelia Talk: <a href=\"{url}\">{url}</a></p>";
+                if (!string.IsNullOrEmpty(talk.SetPassword))
+                    html += $"<p>Password: {talk.SetPassword}</p>";
+                using (var body = new Body(item))
+                    body.Set(html, false, RegistryManager.Instance.Holder.InsertAtCursorEnabled ? InsertAt.Cursor : InsertAt.Bottom);
             }
         }
 

@@ -3,7 +3,6 @@ using Zenvelia.SDK.Logging;
 using Zenvelia.SDK.Networking;
 using Zenvelia.SDK.Networking.Objects;
 using Zenvelia.SDK.Office.Mail;
-using Zenvelia.SDK.Office.Mail.OutlookApi;
 using Zenvelia.SDK.Office.Objects;
 using Zenvelia.SDK.Support.Settings;
 using Zenvelia.SDK.UI;
@@ -186,7 +185,7 @@ namespace Zenvelia.Outlook.TaskPane
 
         private async void GetActivity(string fileId)
         {
-            new WebDav(RegistryManager.Instance.Holder.UserId);
+            new SDK.Networking.WebDav(RegistryManager.Instance.Holder.UserId);
 
             if (!string.IsNullOrEmpty(fileId))
             {
