@@ -98,24 +98,6 @@ namespace Zenvelia.Outlook
 
                     Trace.WriteLine($"MailEventHandler: Found files, no filter {omShareViaZenveLia.Files.Count}");
 
-                    // The loop counts down because deleting an attachment shifts the indexes of
-                    // those after it.
-                    for (int i = Item.Attachments.Count; i >= 1; i--)
-                    {
-                        Outlook.Attachment temp = Item.Attachments[i];
-
-                        if (omShareViaZenveLia.Files.Any(x => x.Remove && x.Index == temp.Index) == true)
-                        {
-                            Trace.WriteLine($"MailEventHandler: Removing attachment index {temp.Index}");
-                            temp.Delete();
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(temp);
-                        }
-                    }
-
-                    // Saving after the deletions keeps the removed attachments from coming back
-                    // before the upload dialog opens.
-                    Item.Save();
-
                     cancelSend = Share(Item, ss, omShareViaZenveLia, accountsObjects, cancelMail);
                 }
                 return cancelSend;
@@ -144,6 +126,23 @@ namespace Zenvelia.Outlook
             // without them.
             if (fShareUcEditor.Status == SDK.Networking.FileUploadStatus.Done)
             {
+                // The attachments leave the mail only once they are uploaded. The loop counts
+                // down because deleting an attachment shifts the indexes of those after it.
+                for (int i = Item.Attachments.Count; i >= 1; i--)
+                {
+                    Outlook.Attachment temp = Item.Attachments[i];
+
+                    if (omShareViaZenveLia.Files.Any(x => x.Remove && x.Index == temp.Index) == true)
+                    {
+                        Trace.WriteLine($"MailEventHandler: Removing attachment index {temp.Index}");
+                        temp.Delete();
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(temp);
+                    }
+                }
+
+                // Saving after the deletions keeps the removed attachments from coming back.
+                Item.Save();
+
                 if (cancelMail == OutlookMailSendType.SecureMail)
                 {
                     if (LicenseManager.Instance.IsSecureMailEnabled)

@@ -39,8 +39,8 @@ namespace Zenvelia.Outlook
         public void ParseResult(string htmlTemplate, OutlookWrapperItem mailItem, OcsItem ShareResult,
             ShareSetting ShareSetting, OutlookMailSendType sendType, bool isAutoUpload, List<DataObject> fileObjects = null)
         {
-            // Any failure is only traced and swallowed, so the caller never learns that the body
-            // or the stored share details were left unchanged.
+            // Any failure is traced and passed on, so the caller does not go on as if the body
+            // and the stored share details were set.
             try
             {
                 Trace.WriteLine("Parsing data, before insert.");
@@ -106,9 +106,10 @@ namespace Zenvelia.Outlook
                     if (RegistryManager.Instance.Holder.SendMode == PasswordSendMode.Separate ||
                         RegistryManager.Instance.Holder.SendMode == PasswordSendMode.Seperate)
                     {
+                        var application = new Outlook.Application();
                         var newPasswordMail =
                             (Outlook.MailItem)
-                            new Outlook.Application().CreateItem((Outlook.OlItemType.olMailItem));
+                            application.CreateItem((Outlook.OlItemType.olMailItem));
                         var outlookNamespace = newPasswordMail.Session;
                         var accounts = outlookNamespace.Accounts;
                         // Outlook collections are 1-based; each account is released whether or not
@@ -117,10 +118,9 @@ namespace Zenvelia.Outlook
                         {
                             var account = accounts[i];
 
-                            // The account display name is lowercased but sender.Mail is not, so a
-                            // sender address with capitals matches no account and the default
-                            // account is used.
-                            if (account.DisplayName.ToLower() == sender.Mail)
+                            // Both sides are lowercased, so the sender's account is found whatever
+                            // the case of its address.
+                            if (account.DisplayName.ToLower() == sender.Mail?.ToLower())
                             {
                                 newPasswordMail.SendUsingAccount = account;
                                 if (!string.IsNullOrEmpty(sender.AliasMail))
@@ -136,10 +136,13 @@ namespace Zenvelia.Outlook
                         System.Runtime.InteropServices.Marshal.ReleaseComObject(outlookNamespace);
 
                         // Addresses are joined with ';', the separator Outlook uses in To, CC and
-                        // BCC.
-                        newPasswordMail.To = string.Join(";", recipients.Where(x => x.RecipientType == RecipientType.To).Select(x => x.To));
-                        newPasswordMail.CC = string.Join(";", recipients.Where(x => x.RecipientType == RecipientType.CC).Select(x => x.To));
-                        newPasswordMail.BCC = string.Join(";", recipients.Where(x => x.RecipientType == RecipientType.BCC).Select(x => x.To));
+                        // BCC. Seperate sends the password to the internal recipients only.
+                        var passwordRecipients = RegistryManager.Instance.Holder.SendMode == PasswordSendMode.Seperate
+                            ? recipients.Where(x => x.Area == Area.Internal && !x.Intercept).ToList()
+                            : recipients;
+                        newPasswordMail.To = string.Join(";", passwordRecipients.Where(x => x.RecipientType == RecipientType.To).Select(x => x.To));
+                        newPasswordMail.CC = string.Join(";", passwordRecipients.Where(x => x.RecipientType == RecipientType.CC).Select(x => x.To));
+                        newPasswordMail.BCC = string.Join(";", passwordRecipients.Where(x => x.RecipientType == RecipientType.BCC).Select(x => x.To));
 
                         newPasswordMail.Subject = $"{HtmlBodyTranslations.passwordfor} '{html.Subject}'";
 
@@ -154,6 +157,9 @@ namespace Zenvelia.Outlook
                             ((Outlook._MailItem)newPasswordMail).Display(false); // sent password for download link (POP3 Server)
                         else
                             ((Outlook._MailItem)newPasswordMail).Display(false); // upload only - link send already by user
+
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(newPasswordMail);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(application);
                     }
                     else
                     {
@@ -184,6 +190,7 @@ namespace Zenvelia.Outlook
             catch (Exception ex)
             {
                 Trace.WriteLine($"Parsing data, exception: {ex.Message} {ex.StackTrace} {ex?.InnerException}");
+                throw;
             }
         }
     }

@@ -80,6 +80,7 @@ namespace Zenvelia.Outlook
             float ScreenScalingFactor = (float)PhysicalScreenHeight / (float)LogicalScreenHeight; // 1.25 = 125%
             float f = LogicalPixelsPerInch / 96f; // 1.25 => 120dpi = 125%
             graphics.ReleaseHdc();
+            graphics.Dispose();
 
             return f;
         }
@@ -111,15 +112,16 @@ namespace Zenvelia.Outlook
 
         /// <summary>
         /// Whenever the task pane is hidden it is made visible again, so the user cannot close it.
+        /// The pane is shown again on the UI thread once this event has returned.
         /// </summary>
         private void TaskPane_VisibleChanged(object sender, EventArgs e)
         {
             if (!taskPane.Visible)
             {
-                new Thread(() =>
+                taskPane.Control.BeginInvoke(new Action(() =>
                 {
                     taskPane.Visible = true;
-                }).Start();
+                }));
             }
         }
 

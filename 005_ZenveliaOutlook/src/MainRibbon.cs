@@ -372,7 +372,8 @@ namespace Zenvelia.Outlook
                 case "btZenveliaTalk":
                     // The Talk icon is read from a file next to the add-in at run time rather than
                     // built by UISupport, so the file has to be deployed under Resources/Images.
-                    return new Bitmap(Image.FromFile(AppDomain.CurrentDomain.BaseDirectory + @"//Resources//Images//zenvelia.talk.png"));
+                    using (var image = Image.FromFile(AppDomain.CurrentDomain.BaseDirectory + @"//Resources//Images//zenvelia.talk.png"))
+                        return new Bitmap(image);
                 default:
                     // Unknown tags fall back to the settings icon.
                     return UISupport.CreateSettings();

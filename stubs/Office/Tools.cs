@@ -63,7 +63,7 @@ namespace Microsoft.Office.Tools
             Control = control;
         }
 
-        internal UserControl Control { get; }
+        public UserControl Control { get; }
 
         public event EventHandler VisibleChanged;
 

@@ -135,7 +135,7 @@ namespace Zenvelia.Tests
         }
 
         [Fact]
-        public void BehindTheGateAMailOverTheThresholdIsHeldAndItsAttachmentTakenForUpload()
+        public void BehindTheGateAMailOverTheThresholdIsHeldAndKeepsItsAttachmentWhenNothingIsUploaded()
         {
             LicenseManager.Instance.Features = new List<Feature> { Feature.InterceptMail };
             RegistryManager.Instance.Holder.InterceptMode = InterceptMode.MaximumAttachmentSize;
@@ -144,10 +144,10 @@ namespace Zenvelia.Tests
 
             mail.Send();
 
-            // The attachment is removed before the upload dialog; on the stand-in the run stops
-            // at the attachment's COM release, which cancels the send as any failure does.
+            // The upload dialog cannot open here (no WPF), which cancels the send as a failed
+            // upload does; the attachment leaves the mail only after an upload.
             Assert.False(IsSent(mail));
-            Assert.Equal(0, mail.Attachments.Count);
+            Assert.Equal(1, mail.Attachments.Count);
             Assert.Null(mail.UserProperties.Find("isHandled"));
         }
 

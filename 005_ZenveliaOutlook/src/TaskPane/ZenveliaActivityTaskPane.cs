@@ -122,9 +122,9 @@ namespace Zenvelia.Outlook.TaskPane
 
                 if (_tempObj.IsCurrentConnection)
                 {
-                    // A null AvailableUntil, left by a missing share, compares false, so the
-                    // Unshare entry is omitted.
-                    if (_tempObj.AvailableUntil > DateTime.Now)
+                    // A share that never expires (DateTime.MinValue) or is still valid can be
+                    // unshared; a null AvailableUntil, left by a missing share, omits the entry.
+                    if (_tempObj.AvailableUntil == DateTime.MinValue || _tempObj.AvailableUntil > DateTime.Now)
                         tempMenu.MenuItems.Add(new MenuItem(OperationTranslations.Unshare, UnshareClick));
                 }
                 else
@@ -136,7 +136,7 @@ namespace Zenvelia.Outlook.TaskPane
 
         private async void ViewClick(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start(RegistryManager.Instance.Holder.Url + "index.php/apps/files/?dir=" + _tempObj.Path);
+            System.Diagnostics.Process.Start(RegistryManager.Instance.Holder.Url + "index.php/apps/files/?dir=" + Uri.EscapeDataString(_tempObj.Path));
         }
 
         private async void UnshareClick(object sender, EventArgs e)
@@ -191,7 +191,7 @@ namespace Zenvelia.Outlook.TaskPane
             {
                 // For "/a/b/c", path is "c" and url is "/a/b".
                 string path = _privateUrl.Split('/').Last();
-                string url = _privateUrl.Replace("/" + path, "");
+                string url = _privateUrl.Substring(0, _privateUrl.Length - path.Length).TrimEnd('/');
 
                 List<WebDavItem> items = await webDavParser.GetItemsParsed(url, path);
 
@@ -281,18 +281,21 @@ namespace Zenvelia.Outlook.TaskPane
             var rt = new Rectangle(p, new Size(22, 22));
 
             // Paints over the standard check box glyph before the custom one is drawn.
-            e.Graphics.FillRectangle(new SolidBrush(UISupport.CreateSecureMailBackgroundColor()), rt);
+            using (var background = new SolidBrush(UISupport.CreateSecureMailBackgroundColor()))
+                e.Graphics.FillRectangle(background, rt);
 
             // One Wingdings glyph is drawn for the checked state and a different one otherwise.
             if (cbDownloaded.Checked)
                 using (var textFont = new Font("Wingdings", 14))
+                using (var textBrush = new SolidBrush(UISupport.CreateSecureMailTextColor()))
                 {
-                    e.Graphics.DrawString("ü", textFont, new SolidBrush(UISupport.CreateSecureMailTextColor()), rt);
+                    e.Graphics.DrawString("ü", textFont, textBrush, rt);
                 }
             else
                 using (var textFont = new Font("Wingdings", 14))
+                using (var textBrush = new SolidBrush(UISupport.CreateSecureMailTextColor()))
                 {
-                    e.Graphics.DrawString("û", textFont, new SolidBrush(UISupport.CreateSecureMailTextColor()), rt);
+                    e.Graphics.DrawString("û", textFont, textBrush, rt);
                 }
         }
 
