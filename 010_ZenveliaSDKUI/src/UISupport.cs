@@ -532,12 +532,13 @@ namespace Zenvelia.SDK.UI
             // Windows path handling collapses them.
             document.LoadXml(File.ReadAllText(AppDomain.CurrentDomain.BaseDirectory + "//Resources//Images//" + nameSvg));
             string newColor = "";
-            // A blank or whitespace colour means "use the theme's general icon colour". An
-            // explicit colour always wins.
+            // A blank or whitespace colour means "use the theme's general icon colour", or the
+            // SVG's own colours when there is no advanced theming object. An explicit colour
+            // always wins.
             if (!String.IsNullOrWhiteSpace(color))
                 newColor = color;
             else
-                newColor = ZenveliaSettingsCache.Instance.AdvancedThemingObject.GeneralIconColor;
+                newColor = ZenveliaSettingsCache.Instance.AdvancedThemingObject?.GeneralIconColor;
 
             SvgConverter svgConverter = new SvgConverter();
             // The second colour is the icon background. It is the footer icon background under
@@ -562,7 +563,7 @@ namespace Zenvelia.SDK.UI
             if (!String.IsNullOrWhiteSpace(color))
                 newColor = color;
             else
-                newColor = ZenveliaSettingsCache.Instance.AdvancedThemingObject.GeneralIconColor;
+                newColor = ZenveliaSettingsCache.Instance.AdvancedThemingObject?.GeneralIconColor;
 
             SvgConverter svgConverter = new SvgConverter();
             if (ZenveliaSettingsCache.Instance.AdvancedThemingObject?.AdvancedThemingEnabled ?? false)

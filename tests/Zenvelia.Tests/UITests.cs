@@ -50,6 +50,24 @@ namespace Zenvelia.Tests
         }
 
         [Fact]
+        public void IconsAreDrawnWithoutAnAdvancedThemingObject()
+        {
+            var settings = ZenveliaSettingsCache.Instance;
+            var saved = settings.AdvancedThemingObject;
+            try
+            {
+                settings.AdvancedThemingObject = null;
+                var icon = UISupport.CreateValvatecBitmap();
+                Assert.Equal(new Size(32, 32), icon.Size);
+                Assert.Equal(Color.White.ToArgb(), icon.GetPixel(1, 1).ToArgb());
+            }
+            finally
+            {
+                settings.AdvancedThemingObject = saved;
+            }
+        }
+
+        [Fact]
         public void TaskPaneColoursFollowTheThemeAndAdvancedThemingBehindItsGate()
         {
             var settings = ZenveliaSettingsCache.Instance;
