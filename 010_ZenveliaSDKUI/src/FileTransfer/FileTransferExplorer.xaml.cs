@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Zenvelia.SDK.Networking;
@@ -107,7 +108,8 @@ namespace Zenvelia.SDK.UI.FileTransfer
                 {
                     // Copies of cloud files run only when there are two or more cloud files, or
                     // one cloud file together with local files; a single cloud file on its own is
-                    // not copied.
+                    // not copied. They end before the local uploads start, so the share made at
+                    // the end of those holds the copies.
                     int filesOnZenvelia = fileObjects.Count(x => x.Source == SourceType.ServerFile);
                     
                         if (filesOnZenvelia > 0)
@@ -116,12 +118,12 @@ namespace Zenvelia.SDK.UI.FileTransfer
                             {
                                 if (fileObjects.Count(x => x.Source == SourceType.LocalFile) != 0)
                                 {
-                                    WebDavCopyFiles();
+                                    await WebDavCopyFiles();
                                 }
                             }
                             else
                             {
-                                WebDavCopyFiles();
+                                await WebDavCopyFiles();
                             }
                         }
 
@@ -136,9 +138,12 @@ namespace Zenvelia.SDK.UI.FileTransfer
                     tempManager.FilesProgress += Temp_FilesProgress;
                     tempManager.Start(cancellationToken.Token);
                 }
-                catch (Exception re)
+                catch (Exception)
                 {
-                    throw re;
+                    // A failed copy ends the transfer as a failed upload does.
+                    Status = FileUploadStatus.Cancelled;
+                    MessageBox.Show(StatusTranslations.GenericErrorOnUpload);
+                    CleanUp();
                 }
             }
             else
@@ -149,7 +154,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
 
         }
 
-        private async void WebDavCopyFiles()
+        private async Task WebDavCopyFiles()
         {
             foreach (var file in fileObjects.Where(x => x.Source == SourceType.ServerFile))
             {
