@@ -38,32 +38,33 @@ namespace Zenvelia.SDK.UI.SupportControls
 
         /// <summary>
         /// Shared by the Day, Week, Month and Default buttons, told apart by x:Name, so renaming
-        /// one in the XAML silently drops its case. Dates keep the current time of day.
+        /// one in the XAML silently drops its case. The date goes into the picker only; Apply
+        /// stores it in the setting.
         /// </summary>
         private void BtDate_Click(object sender, RoutedEventArgs e)
         {
             var button = sender as Button;
             if (button.Name == "btDay") {
-                _setting.ExpirationDate = DateTime.Now.AddDays(1);
+                datePicker.SelectedDate = DateTime.Now.AddDays(1);
             } else if (button.Name == "btWeek") {
-                _setting.ExpirationDate = DateTime.Now.AddDays(7);
+                datePicker.SelectedDate = DateTime.Now.AddDays(7);
             } else if (button.Name == "btMonth") {
-                _setting.ExpirationDate = DateTime.Now.AddMonths(1);
+                datePicker.SelectedDate = DateTime.Now.AddMonths(1);
             } else if (button.Name == "btDefault") {
-                _setting.ExpirationDate = DateTime.Now.AddDays(ZenveliaSettingsCache.Instance.ExpirationDays);
+                datePicker.SelectedDate = DateTime.Now.AddDays(ZenveliaSettingsCache.Instance.ExpirationDays);
             }
-            // Mirror the new date into the picker, since Apply reads the picker, not the setting.
-            datePicker.SelectedDate = _setting.ExpirationDate;
         }
 
-        public void Apply()
+        public bool Apply()
         {
             // Only dates strictly after today pass: picking today or leaving the picker empty
             // shows the message and keeps the old date. The stored value is truncated to midnight.
             if (datePicker.SelectedDate.HasValue && datePicker.SelectedDate.Value.Date > DateTime.Now.Date) {
                 _setting.ExpirationDate = datePicker.SelectedDate.Value.Date;
+                return true;
             } else {
                 System.Windows.MessageBox.Show(UI.Content.Language.StatusTranslations.ExpirationDateDemandedInFuture);
+                return false;
             }
         }
     }

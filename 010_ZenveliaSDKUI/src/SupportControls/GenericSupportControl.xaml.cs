@@ -47,14 +47,14 @@ namespace Zenvelia.SDK.UI.SupportControls
         }
 
         /// <summary>
-        /// Apply's outcome is not checked, so the window closes even when the child rejected the
-        /// input and only showed a message. The placeholder does not implement IGenericControl, so
-        /// the cast yields null for an unknown type.
+        /// The window stays open when the child rejected the input, so it can be corrected. The
+        /// placeholder does not implement IGenericControl, so the cast yields null for an unknown
+        /// type.
         /// </summary>
         private void BtApply_Click(object sender, RoutedEventArgs e)
         {
-            (temp as IGenericControl).Apply();
-            Window.GetWindow(this).Close();
+            if ((temp as IGenericControl).Apply())
+                Window.GetWindow(this).Close();
         }
     }
 }

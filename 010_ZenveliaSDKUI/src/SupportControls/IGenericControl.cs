@@ -13,10 +13,10 @@ namespace Zenvelia.SDK.UI.SupportControls
     }
 
     /// <summary>
-    /// Apply commits the control's current input.
+    /// Apply commits the control's current input; false when it rejected the input.
     /// </summary>
     public interface IGenericControl
     {
-        void Apply();
+        bool Apply();
     }
 }

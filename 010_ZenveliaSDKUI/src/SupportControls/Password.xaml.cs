@@ -24,17 +24,19 @@ namespace Zenvelia.SDK.UI.SupportControls
         /// The password must meet the server's policy; an empty one removes the password unless
         /// the server requires one.
         /// </summary>
-        public void Apply()
+        public bool Apply()
         {
             var policy = ZenveliaSettingsCache.Instance;
             if ((string.IsNullOrEmpty(tbPassword.Text) && !_setting.PasswordRequired)
                 || Support.Password.Validate(tbPassword.Text, policy.PasswordMinRequired, policy.PasswordEnforceNumeric, policy.PasswordEnforceLowerUpper, policy.PasswordEnforceSpecial))
             {
                 _setting.Password = tbPassword.Text;
+                return true;
             }
             else
             {
                 MessageBox.Show(StatusTranslations.PasswordPolicyNotMet + " " + string.Join(", ", Support.Password.Comments));
+                return false;
             }
         }
 

@@ -21,13 +21,15 @@ namespace Zenvelia.SDK.UI.SupportControls
             tbShareName.Text = setting.Name == null ? Guid.NewGuid().ToString("N") : setting.Name;
         }
 
-        public void Apply()
+        public bool Apply()
         {
             // Whitespace-only text passes this check and is stored.
             if (string.IsNullOrEmpty(tbShareName.Text)) {
                 MessageBox.Show(UI.Content.Language.StatusTranslations.EmptyShareName);
+                return false;
             } else {
                 _setting.Name = tbShareName.Text;
+                return true;
             }
                         
         }
