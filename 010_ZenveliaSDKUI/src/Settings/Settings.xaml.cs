@@ -163,8 +163,8 @@ namespace Zenvelia.SDK.UI.Settings
         }
 
         /// <summary>
-        /// Any combo with no selected item, or a size box that is not an integer, makes a parse
-        /// throw here, and nothing is written to the registry.
+        /// Any combo with no selected item makes a parse throw here, and nothing is written to the
+        /// registry. Save_MouseUp checks the size box before.
         /// </summary>
         private void saveInputValues()
         {
@@ -266,10 +266,16 @@ namespace Zenvelia.SDK.UI.Settings
 
         /// <summary>
         /// Settings are applied to GlobalSettings first, then persisted, then the hosting window is
-        /// closed.
+        /// closed. A size that is not a whole number is marked in its box and nothing is saved.
         /// </summary>
         private void Save_MouseUp(object sender, MouseButtonEventArgs e)
         {
+            if (!int.TryParse(tbattachmentsize.Text, out _))
+            {
+                tbattachmentsize.BorderBrush = Brushes.Red;
+                tbattachmentsize.Focus();
+                return;
+            }
             saveInputValues();
             RegistryManager.Instance.Write();
             Window.GetWindow(this).Close();
