@@ -96,7 +96,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
                     break;
             }
 
-            var genericWindow = new MainWindow(new GenericSupportControl(_shareSetting, viewType), "temp");
+            var genericWindow = new MainWindow(new GenericSupportControl(_shareSetting, viewType), ZenveliaSettingsCache.Instance.ThemingName);
             genericWindow.ShowDialog();
         }
 
