@@ -344,7 +344,7 @@ namespace Zenvelia.SDK.UI
         /// <summary>
         /// Lazily renders and caches the share icon. Under advanced theming it is tinted with the
         /// footer icon colour. Otherwise the empty colour makes CreateBitmapImage fall back to
-        /// GeneralIconColor.
+        /// GeneralIconColor, or to the SVG's own colours without an advanced theming object.
         /// </summary>
         public static BitmapImage CreateFolder()
         {
@@ -367,7 +367,7 @@ namespace Zenvelia.SDK.UI
 
         /// <summary>
         /// The directory icon is never given a theme-specific tint. It always takes the
-        /// GeneralIconColor fallback.
+        /// GeneralIconColor fallback (the SVG's own colours without an advanced theming object).
         /// </summary>
         public static BitmapImage CreateDirectory()
         {
@@ -464,8 +464,9 @@ namespace Zenvelia.SDK.UI
 
         }
         /// <summary>
-        /// Settings, public-share and upload-files bitmaps never pass a colour, so they always take
-        /// GeneralIconColor. Only the background still depends on advanced theming.
+        /// Settings, public-share and upload-files bitmaps never pass a colour, so they take
+        /// GeneralIconColor, or the SVG's own colours without an advanced theming object. Only the
+        /// background still depends on advanced theming.
         /// </summary>
         public static System.Drawing.Bitmap CreateSettings()
         {
