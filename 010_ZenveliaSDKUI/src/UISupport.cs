@@ -344,7 +344,7 @@ namespace Zenvelia.SDK.UI
         /// <summary>
         /// Lazily renders and caches the share icon. Under advanced theming it is tinted with the
         /// footer icon colour. Otherwise the empty colour makes CreateBitmapImage fall back to
-        /// GeneralIconColor.
+        /// GeneralIconColor, or to the SVG's own colours without an advanced theming object.
         /// </summary>
         public static BitmapImage CreateFolder()
         {
@@ -367,7 +367,7 @@ namespace Zenvelia.SDK.UI
 
         /// <summary>
         /// The directory icon is never given a theme-specific tint. It always takes the
-        /// GeneralIconColor fallback.
+        /// GeneralIconColor fallback (the SVG's own colours without an advanced theming object).
         /// </summary>
         public static BitmapImage CreateDirectory()
         {
@@ -464,8 +464,9 @@ namespace Zenvelia.SDK.UI
 
         }
         /// <summary>
-        /// Settings, public-share and upload-files bitmaps never pass a colour, so they always take
-        /// GeneralIconColor. Only the background still depends on advanced theming.
+        /// Settings, public-share and upload-files bitmaps never pass a colour, so they take
+        /// GeneralIconColor, or the SVG's own colours without an advanced theming object. Only the
+        /// background still depends on advanced theming.
         /// </summary>
         public static System.Drawing.Bitmap CreateSettings()
         {
@@ -532,12 +533,13 @@ namespace Zenvelia.SDK.UI
             // Windows path handling collapses them.
             document.LoadXml(File.ReadAllText(AppDomain.CurrentDomain.BaseDirectory + "//Resources//Images//" + nameSvg));
             string newColor = "";
-            // A blank or whitespace colour means "use the theme's general icon colour". An
-            // explicit colour always wins.
+            // A blank or whitespace colour means "use the theme's general icon colour", or the
+            // SVG's own colours when there is no advanced theming object. An explicit colour
+            // always wins.
             if (!String.IsNullOrWhiteSpace(color))
                 newColor = color;
             else
-                newColor = ZenveliaSettingsCache.Instance.AdvancedThemingObject.GeneralIconColor;
+                newColor = ZenveliaSettingsCache.Instance.AdvancedThemingObject?.GeneralIconColor;
 
             SvgConverter svgConverter = new SvgConverter();
             // The second colour is the icon background. It is the footer icon background under
@@ -562,7 +564,7 @@ namespace Zenvelia.SDK.UI
             if (!String.IsNullOrWhiteSpace(color))
                 newColor = color;
             else
-                newColor = ZenveliaSettingsCache.Instance.AdvancedThemingObject.GeneralIconColor;
+                newColor = ZenveliaSettingsCache.Instance.AdvancedThemingObject?.GeneralIconColor;
 
             SvgConverter svgConverter = new SvgConverter();
             if (ZenveliaSettingsCache.Instance.AdvancedThemingObject?.AdvancedThemingEnabled ?? false)
