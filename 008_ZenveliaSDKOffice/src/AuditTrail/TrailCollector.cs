@@ -66,7 +66,7 @@ namespace Zenvelia.SDK.Office.AuditTrail
         }
 
         /// <summary>
-        /// Releases the same MailItem that TrailManager also releases on its own disposal.
+        /// Releases the MailItem; a TrailManager that has sent does not release it again.
         /// </summary>
         public void Dispose() => Marshal.ReleaseComObject(_item);
 

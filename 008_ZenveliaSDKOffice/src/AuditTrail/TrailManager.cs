@@ -47,6 +47,7 @@ namespace Zenvelia.SDK.Office.AuditTrail
             {
                 result = collector.Gather();
             }
+            _item = null;
             // Null means nothing could be gathered; sending is skipped.
             if (result == null)
             {
@@ -59,9 +60,12 @@ namespace Zenvelia.SDK.Office.AuditTrail
 
 
         /// <summary>
-        /// Releases _item again after TrailCollector has already released it during Send.
+        /// Releases _item unless Send's TrailCollector has already released it.
         /// </summary>
-        public void Dispose() => Marshal.ReleaseComObject(_item);
+        public void Dispose()
+        {
+            if (_item != null) Marshal.ReleaseComObject(_item);
+        }
 
     }
 }
