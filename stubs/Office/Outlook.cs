@@ -740,7 +740,7 @@ namespace Microsoft.Office.Interop.Outlook
             PropertyAccessor = new PropertyAccessor(name);
         }
 
-        public string Type { get; } = "SMTP";
+        public string Type { get; set; } = "SMTP";
 
         public string Name { get; }
 

@@ -211,6 +211,29 @@ namespace Zenvelia.Tests
         }
 
         [Fact]
+        public void EntriesWithoutAnSmtpAddressTakeThePrimaryOfTheirProxyAddresses()
+        {
+            var mail = Mail("Ann <ann@example.com>");
+            mail.CC = "bob@elsewhere.org";
+            // An Exchange entry that is no Exchange user, and an entry of a type no probe knows.
+            foreach (var (index, type, primary) in new[] { (1, "EX", "ann.smith@example.com"), (2, "X400", "robert@partner.org") })
+            {
+                var entry = mail.Recipients[index].AddressEntry;
+                entry.Type = type;
+                entry.PropertyAccessor.SetProperty("http://schemas.microsoft.com/mapi/proptag/0x39FE001F", null);
+                entry.PropertyAccessor.SetProperty("http://schemas.microsoft.com/mapi/proptag/0x800F101F", new[] { "smtp:alias@example.net", "SMTP:" + primary, "X500:/o=Org/cn=" + index });
+            }
+
+            var found = new SDK.Office.Recipients.Recipients(new OutlookWrapperItem(mail), new List<string> { "example.com" }, new List<string> { "partner.org" }).Check();
+
+            Assert.Equal(new[]
+            {
+                "Ann ann.smith@example.com To Internal Domain False",
+                "bob@elsewhere.org robert@partner.org CC External Domain False"
+            }, found.Select(x => $"{x.Name} {x.To} {x.RecipientType} {x.Area} {x.Reasoning} {x.Intercept}"));
+        }
+
+        [Fact]
         public void SenderIsTheUserOfTheSendingAccount()
         {
             var user = new Ol.Application().Session.CurrentUser;

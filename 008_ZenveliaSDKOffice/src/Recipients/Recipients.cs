@@ -142,7 +142,7 @@ namespace Zenvelia.SDK.Office.Recipients
 
                         if (smtpAddress == null)
                         {
-                            smtpAddress = _recipients[i].PropertyAccessor.GetPropertySafe("0x800F101F");
+                            smtpAddress = (_recipients[i].PropertyAccessor.GetPropertySafe("0x800F101F") as object[])?.Select(x => x.ToString()).FirstOrDefault(x => x.StartsWith("SMTP:"))?.Substring(5);
                             Trace.WriteLine($"Recipient - found false 3: {smtpAddress}");
                         }
 
@@ -245,7 +245,7 @@ namespace Zenvelia.SDK.Office.Recipients
 
                 if (string.IsNullOrWhiteSpace(smtpAddress))
                 {
-                    smtpAddress = addressEntry.PropertyAccessor.GetPropertySafe("0x800F101F");
+                    smtpAddress = (addressEntry.PropertyAccessor.GetPropertySafe("0x800F101F") as object[])?.Select(x => x.ToString()).FirstOrDefault(x => x.StartsWith("SMTP:"))?.Substring(5);
                     Trace.WriteLine($"Recipient: EX 2, {smtpAddress}");
                 }
 
