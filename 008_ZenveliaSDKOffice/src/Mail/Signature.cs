@@ -36,7 +36,7 @@ namespace Zenvelia.SDK.Office.Mail
         /// </summary>
         private string FindDefaultSignature()
         {
-            var key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Office");
+            using var key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Office");
             // Takes subkeys made of digits and punctuation and picks the largest as a number; with
             // '.' swapped for ',' and ',' read as the invariant thousands separator, "16.0" is 160.
             var officeFloat = key.GetSubKeyNames().Where(x => x.All(y => Char.IsNumber(y) || char.IsPunctuation(y))).
@@ -46,17 +46,17 @@ namespace Zenvelia.SDK.Office.Mail
             officeFloat = officeFloat.Any(x => x == '.') ? officeFloat : officeFloat.Insert(officeFloat.Count() - 1, ".");
             var curFolder = $@"Software\Microsoft\Office\{officeFloat}\Outlook\Profiles\Outlook";
 
-            var curKey = Registry.CurrentUser.OpenSubKey(curFolder);
+            using var curKey = Registry.CurrentUser.OpenSubKey(curFolder);
             if (curKey != null)
             {
                 foreach (var x in curKey.GetSubKeyNames())
                 {
-                    var buf = curKey.OpenSubKey(x);
+                    using var buf = curKey.OpenSubKey(x);
                     if (buf != null && buf.SubKeyCount > 0)
                     {
                         foreach (var y in buf.GetSubKeyNames())
                         {
-                            var buf2 = buf.OpenSubKey(y);
+                            using var buf2 = buf.OpenSubKey(y);
                             // Stops at the first profile subkey having either value; the reply
                             // signature is read but never used.
                             if (buf2.GetValueNames().Any(z => z == "New Signature" || z == "Reply-Forward Signature"))
@@ -64,9 +64,8 @@ namespace Zenvelia.SDK.Office.Mail
                                 var name = "";
                                 var newsig = buf2.GetValue("New Signature");
                                 var replySig = buf2.GetValue("Reply-Forward Signature");
-                                // Compares object references, so the "(none)" check may not match
-                                // a registry string with that text.
-                                if (newsig != null && newsig != "(none)")
+                                // "(none)" means no signature is set for new mail.
+                                if (newsig != null && !"(none)".Equals(newsig))
                                 {
                                     name = (string)newsig;
                                 }
@@ -85,6 +84,7 @@ namespace Zenvelia.SDK.Office.Mail
             string appDataDir = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
             string signatureDir = appDataDir + @"\Microsoft\Signatures";
             string odpSignature = string.Empty;
+            embeddedImages.Clear();
             var di = new DirectoryInfo(signatureDir);
             if (di.Exists)
             {
@@ -100,7 +100,7 @@ namespace Zenvelia.SDK.Office.Mail
                     }
                     if (File.Exists(file))
                     {
-                        odpSignature = new StreamReader(file, Encoding.Default).ReadToEnd();
+                        odpSignature = File.ReadAllText(file, Encoding.Default);
                         if (!string.IsNullOrEmpty(odpSignature))
                         {
                             var filenaam = Path.GetFileNameWithoutExtension(file);
@@ -122,8 +122,6 @@ namespace Zenvelia.SDK.Office.Mail
                 {
                     if (match.Groups.Count > 1)
                     {
-                        // Calling ReadSignature more than once adds the same images again, since
-                        // the list is never cleared.
                         embeddedImages.Add(match.Groups[2].ToString());
                     }
                 }
@@ -167,8 +165,7 @@ namespace Zenvelia.SDK.Office.Mail
                         signature = signature.Insert(srcstart, newsrc);
                     }
                 }
-                // Appended through Body, which holds plain text, so the signature HTML is added as
-                // text.
+                // Appended through the wrapper's Body, which for a mail item is its HTMLBody.
                 _currentItem.Body += signature;
             }
             catch (System.Exception ex)
