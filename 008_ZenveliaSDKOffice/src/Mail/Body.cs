@@ -112,7 +112,7 @@ namespace Zenvelia.SDK.Office.Mail
             try
             {
                 // Decides whether cursor insertion is possible; this call can throw, which lands
-                // in the outer catch and falls back to top.
+                // in the outer catch and falls back to top, or to a replace when one was asked.
                 var isWord = _currentItem.GetInspector.IsWordMail();
 
                 Trace.WriteLine($"Body: Mail renderer IsWord: {isWord}");
@@ -158,9 +158,16 @@ namespace Zenvelia.SDK.Office.Mail
             catch (Exception ex) 
             { 
                 Trace.WriteLine($"Body: Failed to insert at cursor due {ex.Message} {ex?.InnerException} {ex.StackTrace}, failling back to insert at top.");
-                // A failure in Replace or Bottom also ends up here and inserts at top, so the HTML
-                // may appear twice if part of the work already happened.
-                InsertAtTop(html);
+                // A failure in Replace or Bottom also ends up here; a replace is done again as a
+                // replace, anything else goes to the top.
+                if (replace)
+                {
+                    Replace(html);
+                }
+                else
+                {
+                    InsertAtTop(html);
+                }
             }
             // Only mail is saved here; appointments are left for the caller to save.
             if (!_currentItem.IsAppointment)
