@@ -237,6 +237,15 @@ namespace Zenvelia.Tests
         }
 
         [Fact]
+        public void AesGivesANewCipherEachTimeThatDecryptsBack()
+        {
+            var first = AES.Encrypt("secret", "password");
+
+            Assert.NotEqual(first, AES.Encrypt("secret", "password"));
+            Assert.Equal("secret", AES.Decrypt(first, "password"));
+        }
+
+        [Fact]
         public void SharePasswordAndExpiryFollowTheServerRules()
         {
             var generated = Data.Password.Generate();

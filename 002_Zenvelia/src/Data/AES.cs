@@ -4,17 +4,18 @@ namespace Zenvelia.Data
     using System;
     using System.Diagnostics.CodeAnalysis;
     using System.IO;
+    using System.Linq;
     using System.Security.Cryptography;
     using System.Text;
 
     public class AES
     {
         /// <summary>
-        /// The salt is a fixed byte array shared by every call, so identical text and password
-        /// always yield the same ciphertext.
+        /// Each call takes a new random salt and IV, which lead the ciphertext, so identical text
+        /// and password give a different result every time.
         /// </summary>
-        private static readonly byte[] salt = Encoding.Unicode.GetBytes("yyyyMMdd");
-        private static readonly int iterations = 2000;
+        private static readonly int saltSize = 16;
+        private static readonly int iterations = 100000;
 
         /// <summary>
         /// Encrypt Input
@@ -33,16 +34,16 @@ namespace Zenvelia.Data
 
                 // Get Key
                 Aes AESalg = Aes.Create();
-                // Key and IV both come from one PBKDF2 stream: first 32 bytes make the AES-256
-                // key, the next 16 the IV. Changing this order, the salt or the iteration count
-                // makes stored values undecryptable.
-                Rfc2898DeriveBytes key = new Rfc2898DeriveBytes(password, salt, iterations);
+                // The AES-256 key comes from PBKDF2 over a random salt; the IV is the random one
+                // Aes.Create made. Both are written ahead of the ciphertext for Decrypt.
+                Rfc2898DeriveBytes key = new Rfc2898DeriveBytes(password, saltSize, iterations, HashAlgorithmName.SHA256);
                 AESalg.Key = key.GetBytes(32);
-                AESalg.IV = key.GetBytes(16);
 
                 // Encrypt Stream
                 using (MemoryStream ms = new MemoryStream())
                 {
+                    ms.Write(key.Salt, 0, saltSize);
+                    ms.Write(AESalg.IV, 0, AESalg.IV.Length);
                     using (CryptoStream cs = new CryptoStream(ms, AESalg.CreateEncryptor(), CryptoStreamMode.Write))
                     {
                         cs.Write(bytesToBeEncrypted, 0, bytesToBeEncrypted.Length);
@@ -80,10 +81,10 @@ namespace Zenvelia.Data
                 // Get key
                 Aes AESalg = Aes.Create();
                 
-                Rfc2898DeriveBytes key = new Rfc2898DeriveBytes(password, salt, iterations);
+                Rfc2898DeriveBytes key = new Rfc2898DeriveBytes(password, bytesToBeDecrypted.Take(saltSize).ToArray(), iterations, HashAlgorithmName.SHA256);
                 
                 AESalg.Key = key.GetBytes(32);
-                AESalg.IV = key.GetBytes(16);
+                AESalg.IV = bytesToBeDecrypted.Skip(saltSize).Take(AESalg.IV.Length).ToArray();
 
                 // Decrypt Stream
                 using (MemoryStream ms = new MemoryStream())
@@ -92,7 +93,7 @@ namespace Zenvelia.Data
                     {
                         // A wrong password usually surfaces as a padding exception when the
                         // CryptoStream is disposed, which the catch turns into null.
-                        cs.Write(bytesToBeDecrypted, 0, bytesToBeDecrypted.Length);
+                        cs.Write(bytesToBeDecrypted, saltSize + AESalg.IV.Length, bytesToBeDecrypted.Length - saltSize - AESalg.IV.Length);
                     }
                     decrypted = ms.ToArray();
                 }
