@@ -237,6 +237,38 @@ namespace Zenvelia.Tests
         }
 
         [Fact]
+        public void BackgroundSyncNotifiesOnlyOfActivitySinceTheLastCycle()
+        {
+            var share = Share(NewName(), NextType.ShareFiles);
+            var activityFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"ZenveliaOutlook\activity_database.json");
+            File.WriteAllText(activityFile, JsonConvert.SerializeObject(new[]
+            {
+                new ActivityObject { mailEntryId = "sent-2", ShareId = share["path"], Type = "ShareFiles", Subject = "Files" }
+            }));
+            var notices = 0;
+            Action cycle = () =>
+            {
+                var manager = new ActivityManager();
+                typeof(ActivityManager).GetEvent("eventHandler", BindingFlags.Instance | BindingFlags.NonPublic).GetAddMethod(true)
+                    .Invoke(manager, new object[] { new SDK.Support.Notification.NotificationEventHandler((o, e) => notices++) });
+                manager.Get();
+            };
+
+            cycle();
+            Assert.Equal(0, notices);
+            using (var client = new WebClient())
+            {
+                client.DownloadData(share["url"]);
+            }
+            cycle();
+            cycle();
+
+            // One download: one notice, and a count of one however often it is listed again.
+            Assert.Equal(1, notices);
+            Assert.Equal(1, JsonConvert.DeserializeObject<List<ActivityObject>>(File.ReadAllText(activityFile)).Single().activityCount);
+        }
+
+        [Fact]
         public void AesGivesANewCipherEachTimeThatDecryptsBack()
         {
             var first = AES.Encrypt("secret", "password");

@@ -68,23 +68,30 @@ namespace Zenvelia.Data
         {
             var currentActivityObjects = GetData();
 
-#pragma warning disable CS0252 // Possible unintended reference comparison; left hand side needs cast
-            // Entry ids present both on disk and in the new batch; only these can raise a
-            // notification. Computed before NewItems, which would otherwise make every new id look
-            // stored.
-            var newActivity = currentActivityObjects.Select(x => x.mailEntryId).ToList()
-                              .Intersect(newActivityObjects.Select(x => x.mailEntryId).ToList()).Distinct();
-#pragma warning restore CS0252 // Possible unintended reference comparison; left hand side needs cast
+            // The batch counts all activity the server still lists, stored or not; Update adds, so
+            // each count becomes the gain over the stored one, e.g. stored 2 and listed 3 give 1.
+            foreach (var item in newActivityObjects)
+            {
+                item.activityCount -= currentActivityObjects.FirstOrDefault(x => x.mailEntryId == item.mailEntryId)?.activityCount ?? 0;
+            }
 
-            // Must run before the Update loop, so newly appended items are updated too and their
-            // counts get added to the batch's.
-            currentActivityObjects.NewItems(newActivityObjects);
+#pragma warning disable CS0252 // Possible unintended reference comparison; left hand side needs cast
+            // Entry ids present both on disk and in the new batch with a gain; only these can raise
+            // a notification. Computed before NewItems, which would otherwise make every new id
+            // look stored.
+            var newActivity = currentActivityObjects.Select(x => x.mailEntryId).ToList()
+                              .Intersect(newActivityObjects.Where(x => x.activityCount > 0).Select(x => x.mailEntryId).ToList()).Distinct();
+#pragma warning restore CS0252 // Possible unintended reference comparison; left hand side needs cast
 
             for (var i = 0; i < currentActivityObjects.Count; i++)
             {
                 // Update mutates each object in place, so the returned value can be ignored.
                 currentActivityObjects[i].Update(newActivityObjects);
             }
+
+            // Runs after the Update loop: the appended items are the batch's own objects, which
+            // already hold their counts and would otherwise be added to themselves.
+            currentActivityObjects.NewItems(newActivityObjects);
 
             if (newActivity.Count() > 0)
             {
@@ -168,12 +175,13 @@ namespace Zenvelia.Data
 
         public void Get()
         {
-            // Without a fresh scan the stored objects are parsed, so their saved counts enter
-            // SaveData and are added to themselves by Update.
+            // Without a fresh scan the stored objects are parsed.
             if (mailResult.Count == 0)
             {
                 mailResult = GetData();
             }
+            // Parse counts all the activity the server lists, so every count starts from zero.
+            mailResult.ForEach(x => x.activityCount = 0);
 
             using (var Api = new ZenveliaApi(DynamicSettings.Settings.Url, DynamicSettings.Settings.Username, DynamicSettings.Settings.Password))
             {
