@@ -33,10 +33,10 @@ namespace Zenvelia.Data
                 Icon = System.Drawing.SystemIcons.Information,
                 BalloonTipText = "Copied Zenvelia share info to clipboard."
             };
-            // The icon is disposed immediately after showing the tip, which can remove it before
-            // the balloon is seen.
+            // The icon is removed once its balloon closes or is clicked, not while it shows.
+            notification.BalloonTipClosed += (sender, e) => notification.Dispose();
+            notification.BalloonTipClicked += (sender, e) => notification.Dispose();
             notification.ShowBalloonTip(3);
-            notification.Dispose();
         }
 
         /// <summary>

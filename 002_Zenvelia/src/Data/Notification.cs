@@ -55,12 +55,12 @@ namespace Zenvelia.Data
                     Visible = true,
                     Icon = SystemIcons.Information
                 };
+                // The icon is removed once its balloon closes or is clicked, not while it shows.
+                notifyIcon.BalloonTipClosed += (sender, e) => notifyIcon.Dispose();
+                notifyIcon.BalloonTipClicked += (sender, e) => notifyIcon.Dispose();
                 // The timeout is in milliseconds, but Windows may clamp or ignore it depending on
                 // system settings.
                 notifyIcon.ShowBalloonTip(3000);
-                // Disposing right after showing removes the icon at once, so the balloon may
-                // disappear immediately or never be seen.
-                notifyIcon.Dispose();
             }
         }
     }
