@@ -46,7 +46,8 @@ namespace Zenvelia.Forms
 
         private void btApply_Click(object sender, RoutedEventArgs e)
         {
-            _no.ExpirationDate = DataPicker.SelectedDate.Value;
+            // A cleared date means no expiry chosen, as Close gives.
+            _no.ExpirationDate = DataPicker.SelectedDate ?? default(DateTime);
 
             Window.GetWindow(this).Close();
         }

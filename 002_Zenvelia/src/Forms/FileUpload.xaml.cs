@@ -136,8 +136,8 @@ namespace Zenvelia.Forms
                 // With GridUnitType.Auto the 28 is ignored and the row sizes to its content.
                 RowDefinition newRow = new RowDefinition() { Height = new GridLength(28, GridUnitType.Auto) };
 
-                // After the loop the height is 28 times the last index, e.g. 56 for 3 files.
-                FileGrid.Height = 28 * i;
+                // After the loop the height is 28 times the file count, e.g. 84 for 3 files.
+                FileGrid.Height = 28 * (i + 1);
 
                 FileGrid.RowDefinitions.Add(newRow);
 
@@ -536,7 +536,7 @@ namespace Zenvelia.Forms
 
         private async void StartUploading()
         {
-            // If there is not enough space, nothing is blocked and the controls stay as they are.
+            // If there is not enough space, nothing is blocked and the remove buttons come back.
             if (ValidateAvailableSpace())
             {
                 // Generates unique file name if no file name has been set.
@@ -592,6 +592,12 @@ namespace Zenvelia.Forms
                     EnableControls();
                 }
             }
+            else
+            {
+                // The files must be removed, as the message asks, before the upload is shown again.
+                EnableControls();
+                btUpload.Visibility = Visibility.Hidden;
+            }
         }
 
         #region Controls.
@@ -627,6 +633,14 @@ namespace Zenvelia.Forms
             btUpload.Visibility = Visibility.Visible;
             pgBar.Visibility = Visibility.Hidden;
             tbBar.Visibility = Visibility.Hidden;
+            btCancel.Visibility = Visibility.Hidden;
+
+            // Remove buttons.
+            foreach (Button b in FileGrid.Children.OfType<Button>().Where(x => x.Name.Contains("fileGridButton_")).ToList())
+            {
+                b.IsEnabled = true;
+                b.Visibility = Visibility.Visible;
+            }
         }
 
         #endregion Controls.

@@ -32,8 +32,8 @@ namespace Zenvelia.Forms
 
             InitializeComponent();
 
-            // Any failure below is only logged and the constructor still returns, so the window
-            // can open with a partly filled header and no content.
+            // Any failure below is logged and shown to the user, and the constructor still returns,
+            // so the window can open with a partly filled header and no content.
             try
             {
 
@@ -81,6 +81,7 @@ namespace Zenvelia.Forms
             catch (Exception ex)
             {
                 Logger.TraceLine($"{ex.Message} {ex.InnerException}");
+                System.Windows.MessageBox.Show(ex.Message);
             }
 
         }
