@@ -122,7 +122,10 @@ namespace Zenvelia
 
         public Bitmap GetImage(string imageName)
         {
-            return new Bitmap(Image.FromFile(AppDomain.CurrentDomain.BaseDirectory + @"//Resources//Images//" + imageName));
+            using (var image = Image.FromFile(AppDomain.CurrentDomain.BaseDirectory + @"//Resources//Images//" + imageName))
+            {
+                return new Bitmap(image);
+            }
         }
 
         public string GetLabel(IRibbonControl control)

@@ -61,12 +61,13 @@ namespace Zenvelia.Data
                         try
                         {
                             // Exchange entries have no plain SMTP address; recipients whose lookup
-                            // fails are skipped and do not block the match.
+                            // fails, such as a distribution list, are matched by their own address.
                             str = str + theCurrentMail.Recipients[i].AddressEntry.GetExchangeUser().PrimarySmtpAddress + ";";
                         }
                         catch (Exception ex)
                         {
                             Logger.TraceLine($"Getting e-mail exception: {theCurrentMail.Recipients[i].Address} Exception: {ex.Message} {ex.InnerException}");
+                            str = str + theCurrentMail.Recipients[i].Address + ";";
                         }
                     }
                     Marshal.ReleaseComObject(theCurrentMail.Recipients[i]);

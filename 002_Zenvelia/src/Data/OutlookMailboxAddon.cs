@@ -67,7 +67,10 @@ namespace Zenvelia.Data
             }
             catch (Exception ex)
             {
+                // A search cut short leaves mailResult partial, so the caller must not take it as
+                // complete.
                 Logger.TraceLine($"{ex.Message} {ex.InnerException}");
+                throw;
             }
         }
         /// <summary>

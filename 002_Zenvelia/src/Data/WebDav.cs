@@ -123,7 +123,10 @@ namespace Zenvelia.Data
             {
                 // The body must be written before GetResponse. It sits outside the try, so
                 // failures here reach the caller instead of returning null.
-                request.GetRequestStream().Write(Encoding.UTF8.GetBytes(stream), 0, stream.Length);
+                using (var requestStream = request.GetRequestStream())
+                {
+                    requestStream.Write(Encoding.UTF8.GetBytes(stream), 0, stream.Length);
+                }
             }
 
             // Any exception, including an error status from the server, ends in null, so callers

@@ -76,10 +76,13 @@ namespace Zenvelia.Data
                 webdav.ExecuteCreateDir(path, name);
             }
             
-            ZenveliaApi api = new ZenveliaApi(_zenveliaUrl, _username, _password, sharepassword, newdir + name, date_expire);
-            // File shares use the ShareTransaction request and a public folder uses ShareLink,
-            // matching the upload versus public base folder chosen above.
-            string result = api.ExecuteApi((ntype != NextType.ShareFolder)?ApiRequest.Type.ShareTransaction:ApiRequest.Type.ShareLink);
+            string result;
+            using (ZenveliaApi api = new ZenveliaApi(_zenveliaUrl, _username, _password, sharepassword, newdir + name, date_expire))
+            {
+                // File shares use the ShareTransaction request and a public folder uses ShareLink,
+                // matching the upload versus public base folder chosen above.
+                result = api.ExecuteApi((ntype != NextType.ShareFolder)?ApiRequest.Type.ShareTransaction:ApiRequest.Type.ShareLink);
+            }
             try
             {
                 XmlDocument document = new XmlDocument();
