@@ -2,15 +2,15 @@ namespace Zenvelia.SDK.Networking.Objects
 {
     public class Storage
     {
-        public int Free { get; set; }
+        public long Free { get; set; }
 
-        public int Used { get; set; }
+        public long Used { get; set; }
 
-        public int Total { get; set; }
+        public long Total { get; set; }
 
         public int Relative { get; set; }
 
-        public int Quota { get; set; }
+        public long Quota { get; set; }
     }
 
     public class PasswordResponse
