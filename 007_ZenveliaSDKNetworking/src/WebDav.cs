@@ -55,8 +55,8 @@ namespace Zenvelia.SDK.Networking
             var originParts = bp.Split('/').Where(x => !string.IsNullOrEmpty(x)).ToArray();
             for (int i = 0; i < originParts.Length; i++)
             {
-                // For "a/b/c", i=0 gives basePath "" with "a", and i=2 gives "/a/b/" with "c".
-                var basePath = i == 0 ? "" : "/" + string.Join("/", originParts.Take(i).ToArray()) + "/";
+                // For "a/b/c", i=0 gives basePath "" with "a", and i=2 gives "a/b/" with "c".
+                var basePath = i == 0 ? "" : string.Join("/", originParts.Take(i).ToArray()) + "/";
                 var newFolder = originParts[i];
                 System.Diagnostics.Trace.WriteLine("Checking BasePath: " + basePath + " newFolder " + newFolder);
                 var response = await FolderExist(basePath, newFolder);
@@ -151,20 +151,22 @@ namespace Zenvelia.SDK.Networking
         }
 
         /// <summary>
-        /// Each argument is escaped as a whole, so '/' inside basePath becomes %2F. Example: "docs"
-        /// and "a b.txt" give remote.php/dav/files/{user}/docs/a%20b.txt. An empty basePath puts
-        /// shareName directly under the user root.
+        /// Each segment of basePath is escaped on its own, so its '/' stay separators, and shareName
+        /// is escaped as a whole. Example: "docs/2024" and "a b.txt" give
+        /// remote.php/dav/files/{user}/docs/2024/a%20b.txt. An empty basePath puts shareName
+        /// directly under the user root.
         /// </summary>
         public string CreatePath(string basePath, string shareName)
         {
             string newPath = "remote.php/dav/files/" + _username + "/";
+            var escapedBasePath = string.Join("/", basePath.Split('/').Select(Uri.EscapeDataString));
             if (basePath.Length > 0 && basePath.Last() != '/')
             {
-                newPath = newPath + Uri.EscapeDataString(basePath) + "/" + Uri.EscapeDataString(shareName);
+                newPath = newPath + escapedBasePath + "/" + Uri.EscapeDataString(shareName);
             }
             else
             {
-                newPath = newPath + Uri.EscapeDataString(basePath) + Uri.EscapeDataString(shareName);
+                newPath = newPath + escapedBasePath + Uri.EscapeDataString(shareName);
             }
             return newPath;
         }

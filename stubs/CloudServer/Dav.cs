@@ -55,7 +55,7 @@ namespace CloudServer
 
         private void Dav(Req r, List<string> rel)
         {
-            if (rel.Any(s => s == "." || s == ".."))
+            if (rel.Any(s => s == "." || s == ".." || s.Contains("/")))
             {
                 SendText(r.Context, 400, "text/plain", "Bad path");
                 return;

@@ -342,5 +342,14 @@ namespace Zenvelia.Tests
             Assert.Equal(new[] { "a b.txt", "deeper" }, items.Select(i => i.Name).OrderBy(n => n));
             Assert.Empty(await new WebDavParser("admin").GetItemsParsed("Zenvelia", "missing-" + _id));
         }
+
+        [Fact]
+        public async Task BasePathOfSeveralNewLevelsIsMadeLevelByLevel()
+        {
+            await new SDK.Networking.WebDav("admin").ValidateBasePath("Zenvelia/levels-" + _id + "/a b/c");
+
+            var items = await new WebDavParser("admin").GetItemsParsed("Zenvelia/levels-" + _id, "a b");
+            Assert.Equal("c", items.Single().Name);
+        }
     }
 }
