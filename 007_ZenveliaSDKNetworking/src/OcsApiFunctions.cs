@@ -67,7 +67,7 @@ namespace Zenvelia.SDK.Networking
             var versionsRet = new Objects.Version();
             if (dyn != null)
             {
-                versionsRet.Edition = ParserSupport.IfString(ParserSupport.GetPropertyVal(dyn, ""));
+                versionsRet.Edition = ParserSupport.IfString(ParserSupport.GetPropertyVal(dyn, "edition"));
                 versionsRet.Major = ParserSupport.IfInt(ParserSupport.GetPropertyVal(dyn, "major"));
                 versionsRet.Minor = ParserSupport.IfInt(ParserSupport.GetPropertyVal(dyn, "minor"));
                 versionsRet.Micro = ParserSupport.IfInt(ParserSupport.GetPropertyVal(dyn, "micro"));
@@ -130,7 +130,7 @@ namespace Zenvelia.SDK.Networking
 
         public async Task<Objects.User> UserAsync()
         {
-            dynamic dyn = JsonConvert.DeserializeObject<ExpandoObject>(JsonConvert.SerializeXNode(XDocument.Parse(await _ocsApi.User().ConfigureAwait(false).GetAwaiter().GetResult().Content.ReadAsStringAsync())));
+            dynamic dyn = JsonConvert.DeserializeObject<ExpandoObject>(JsonConvert.SerializeXNode(XDocument.Parse(await (await _ocsApi.User().ConfigureAwait(false)).Content.ReadAsStringAsync())));
             return MainUser(dyn);
         }
 

@@ -96,6 +96,26 @@ namespace Zenvelia.Tests
         }
 
         [Fact]
+        public void UserAsyncGivesBackTheCallerWhileTheServerIsSlow()
+        {
+            var slow = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            slow.Start();
+            try
+            {
+                HttpManager.Initialize("http://127.0.0.1:" + ((System.Net.IPEndPoint)slow.LocalEndpoint).Port + "/", "admin", "admin");
+
+                var call = Task.Factory.StartNew(() => new OcsApiFunctions().UserAsync());
+
+                Assert.True(call.Wait(TimeSpan.FromSeconds(5)));
+                Assert.False(call.Result.IsCompleted);
+            }
+            finally
+            {
+                slow.Stop();
+            }
+        }
+
+        [Fact]
         public async Task ActivityListsAndActivityOfOneFile()
         {
             var folder = await FolderWithFile("activity-" + _id);
