@@ -24,42 +24,51 @@ namespace Zenvelia.SDK.Networking
             _timer = new Timer();
             _timer.Elapsed += _timer_Elapsed;
             _timer.Interval = 2000;
+            _timer.AutoReset = false;
         }
 
         /// <summary>
-        /// async void, so exceptions such as a malformed JSON body are not observable by the
-        /// caller; results arrive only through the Login event.
+        /// async void, so results arrive only through the Login event; a network error or a
+        /// malformed JSON body is reported there as NotValid.
         /// </summary>
         public async void Start()
         {
             Trace.WriteLine("Login start.");
-            var response = await ocsApi.LoginV2();
-
-            Trace.WriteLine($"Login result: {response.StatusCode}");
-
-            if (response.IsSuccessStatusCode)
+            try
             {
-                var responseDataRaw = await response.Content.ReadAsStringAsync();
-                var responseData = JObject.Parse(responseDataRaw);
-                string loginUrl = (string)responseData["login"];
-                string token = (string)responseData["poll"]["token"];
-                _token = token;
-                // Only absolute http or https URLs are launched, so a server-supplied value cannot
-                // start an arbitrary program or file handler.
-                if (!Uri.TryCreate(loginUrl, UriKind.Absolute, out Uri loginUri)
-                    || (loginUri.Scheme != Uri.UriSchemeHttp && loginUri.Scheme != Uri.UriSchemeHttps))
+                var response = await ocsApi.LoginV2();
+
+                Trace.WriteLine($"Login result: {response.StatusCode}");
+
+                if (response.IsSuccessStatusCode)
                 {
-                    Trace.WriteLine("Login: Invalid login url: " + loginUrl);
-                    Login?.Invoke(this, new LoginEventArgs(SuccesEnum.NotValid));
-                    return;
+                    var responseDataRaw = await response.Content.ReadAsStringAsync();
+                    var responseData = JObject.Parse(responseDataRaw);
+                    string loginUrl = (string)responseData["login"];
+                    string token = (string)responseData["poll"]["token"];
+                    _token = token;
+                    // Only absolute http or https URLs are launched, so a server-supplied value cannot
+                    // start an arbitrary program or file handler.
+                    if (!Uri.TryCreate(loginUrl, UriKind.Absolute, out Uri loginUri)
+                        || (loginUri.Scheme != Uri.UriSchemeHttp && loginUri.Scheme != Uri.UriSchemeHttps))
+                    {
+                        Trace.WriteLine("Login: Invalid login url: " + loginUrl);
+                        Login?.Invoke(this, new LoginEventArgs(SuccesEnum.NotValid));
+                        return;
+                    }
+                    Trace.WriteLine("Login: Attempting to launch url: " + loginUri.AbsoluteUri);
+                    System.Diagnostics.Process.Start(loginUri.AbsoluteUri);
+                    Trace.WriteLine("Login: Starting timer");
+                    _timer.Start();
                 }
-                Trace.WriteLine("Login: Attempting to launch url: " + loginUri.AbsoluteUri);
-                System.Diagnostics.Process.Start(loginUri.AbsoluteUri);
-                Trace.WriteLine("Login: Starting timer");
-                _timer.Start();
+                else
+                {
+                    Login?.Invoke(this, new LoginEventArgs(SuccesEnum.NotValid));
+                }
             }
-            else
+            catch (Exception ex)
             {
+                Trace.WriteLine("Login: start failed: " + ex.Message);
                 Login?.Invoke(this, new LoginEventArgs(SuccesEnum.NotValid));
             }
         }
@@ -72,39 +81,47 @@ namespace Zenvelia.SDK.Networking
         }
 
         /// <summary>
-        /// Timer callbacks run on pool threads and can overlap if a poll takes longer than the
-        /// interval, so Login may be raised more than once.
+        /// The timer fires once and is started again after each poll, so polls never overlap. A
+        /// failed poll is traced and counts as an attempt.
         /// </summary>
         private async void _timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            var response = await ocsApi.LoginV2Poll(_token);
-            
-            Trace.WriteLine($"Login result {response.IsSuccessStatusCode}, attempt ({passed})");
-            if (response.IsSuccessStatusCode)
+            try
             {
-                var responseDataRaw = await response.Content.ReadAsStringAsync();
-                var responseData = JObject.Parse(responseDataRaw);
-                // A trailing slash is appended so later paths can be concatenated onto the server
-                // base.
-                string url = (string)responseData["server"] + "/";
-                string username = (string)responseData["loginName"];
-                string password = (string)responseData["appPassword"];
-                Trace.Write("Login: Succesful (" + username + ") " + url);
-                Login?.Invoke(this, new LoginEventArgs(url, username, password));
-                StopDamnTimer();
+                var response = await ocsApi.LoginV2Poll(_token);
+                
+                Trace.WriteLine($"Login result {response.IsSuccessStatusCode}, attempt ({passed})");
+                if (response.IsSuccessStatusCode)
+                {
+                    var responseDataRaw = await response.Content.ReadAsStringAsync();
+                    var responseData = JObject.Parse(responseDataRaw);
+                    // A trailing slash is appended so later paths can be concatenated onto the server
+                    // base.
+                    string url = (string)responseData["server"] + "/";
+                    string username = (string)responseData["loginName"];
+                    string password = (string)responseData["appPassword"];
+                    Trace.Write("Login: Succesful (" + username + ") " + url);
+                    StopDamnTimer();
+                    Login?.Invoke(this, new LoginEventArgs(url, username, password));
+                    return;
+                }
             }
-            // This check also runs after a success, so a success on attempt 60 raises Login twice.
-            // With 2000 ms ticks, 61 polls span roughly two minutes.
+            catch (Exception ex)
+            {
+                Trace.WriteLine("Login: poll failed: " + ex.Message);
+            }
+            // With 2000 ms between polls, 61 polls span roughly two minutes.
             if(passed >= 60)
             {
                 Trace.WriteLine("Login: Time-out!");
                 Login?.Invoke(this, new LoginEventArgs(SuccesEnum.TimeOut));
                 StopDamnTimer();
-               
+                return;
             }
 
 
             passed++;
+            _timer.Start();
         }
     }
 }

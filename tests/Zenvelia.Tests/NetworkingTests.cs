@@ -317,10 +317,16 @@ namespace Zenvelia.Tests
             }
         }
 
-        [Fact]
-        public void LoginThatCannotStartReportsNotValid()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void LoginThatCannotStartReportsNotValid(bool serverDown)
         {
-            HttpManager.Initialize(_url + "nowhere/");
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            var closedUrl = "http://127.0.0.1:" + ((System.Net.IPEndPoint)closed.LocalEndpoint).Port + "/";
+            closed.Stop();
+            HttpManager.Initialize(serverDown ? closedUrl : _url + "nowhere/");
             LoginEventArgs result = null;
             var login = new OcsApiLogin();
             var done = new ManualResetEventSlim();
