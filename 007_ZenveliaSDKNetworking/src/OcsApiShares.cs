@@ -154,10 +154,9 @@ namespace Zenvelia.SDK.Networking
                 JObject responseData = JObject.Parse(ocsresponse.Content.ReadAsStringAsync().Result);
                 Objects.OcsItem tempOcsItem = ParseJObject(responseData);
                 // Null or MinValue both mean "no expiry": the server's default expiry is removed
-                // after creation, and the outcome of that second request is not checked.
-                if (expirationDate == null || expirationDate == DateTime.MinValue)
+                // after creation; if that fails, the item keeps the expiry the server gave.
+                if ((expirationDate == null || expirationDate == DateTime.MinValue) && await RemoveExpirationDate(tempOcsItem.Id))
                 {
-                    await _ocsApi.RemoveExpireDate(tempOcsItem.Id);
                     // Upload shares report "no expiry" as null, while public shares use
                     // DateTime.MinValue.
                     tempOcsItem.Expiration = null;
@@ -199,9 +198,8 @@ namespace Zenvelia.SDK.Networking
             {
                 JObject responseData = JObject.Parse(ocsresponse.Content.ReadAsStringAsync().Result);
                 Objects.OcsItem tempOcsItem = ParseJObject(responseData);
-                if (expirationDate == null || expirationDate == DateTime.MinValue)
+                if ((expirationDate == null || expirationDate == DateTime.MinValue) && await RemoveExpirationDate(tempOcsItem.Id))
                 {
-                    await _ocsApi.RemoveExpireDate(tempOcsItem.Id);
                     // Public shares mark "no expiry" as MinValue, unlike the null used for upload
                     // shares.
                     tempOcsItem.Expiration = DateTime.MinValue;
