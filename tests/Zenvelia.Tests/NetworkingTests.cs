@@ -96,7 +96,7 @@ namespace Zenvelia.Tests
         }
 
         [Fact]
-        public void UserAsyncGivesBackTheCallerWhileTheServerIsSlow()
+        public async Task UserAsyncGivesBackTheCallerWhileTheServerIsSlow()
         {
             var slow = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             slow.Start();
@@ -106,8 +106,8 @@ namespace Zenvelia.Tests
 
                 var call = Task.Factory.StartNew(() => new OcsApiFunctions().UserAsync());
 
-                Assert.True(call.Wait(TimeSpan.FromSeconds(5)));
-                Assert.False(call.Result.IsCompleted);
+                Assert.Same(call, await Task.WhenAny(call, Task.Delay(TimeSpan.FromSeconds(5))));
+                Assert.False((await call).IsCompleted);
             }
             finally
             {
