@@ -96,6 +96,26 @@ namespace Zenvelia.Tests
         }
 
         [Fact]
+        public async Task UserAsyncGivesBackTheCallerWhileTheServerIsSlow()
+        {
+            var slow = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            slow.Start();
+            try
+            {
+                HttpManager.Initialize("http://127.0.0.1:" + ((System.Net.IPEndPoint)slow.LocalEndpoint).Port + "/", "admin", "admin");
+
+                var call = Task.Factory.StartNew(() => new OcsApiFunctions().UserAsync());
+
+                Assert.Same(call, await Task.WhenAny(call, Task.Delay(TimeSpan.FromSeconds(5))));
+                Assert.False((await call).IsCompleted);
+            }
+            finally
+            {
+                slow.Stop();
+            }
+        }
+
+        [Fact]
         public async Task ActivityListsAndActivityOfOneFile()
         {
             var folder = await FolderWithFile("activity-" + _id);
@@ -297,10 +317,16 @@ namespace Zenvelia.Tests
             }
         }
 
-        [Fact]
-        public void LoginThatCannotStartReportsNotValid()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void LoginThatCannotStartReportsNotValid(bool serverDown)
         {
-            HttpManager.Initialize(_url + "nowhere/");
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            var closedUrl = "http://127.0.0.1:" + ((System.Net.IPEndPoint)closed.LocalEndpoint).Port + "/";
+            closed.Stop();
+            HttpManager.Initialize(serverDown ? closedUrl : _url + "nowhere/");
             LoginEventArgs result = null;
             var login = new OcsApiLogin();
             var done = new ManualResetEventSlim();
@@ -341,6 +367,15 @@ namespace Zenvelia.Tests
             var items = await new WebDavParser("admin").GetItemsParsed("Zenvelia", "keep-" + _id);
             Assert.Equal(new[] { "a b.txt", "deeper" }, items.Select(i => i.Name).OrderBy(n => n));
             Assert.Empty(await new WebDavParser("admin").GetItemsParsed("Zenvelia", "missing-" + _id));
+        }
+
+        [Fact]
+        public async Task BasePathOfSeveralNewLevelsIsMadeLevelByLevel()
+        {
+            await new SDK.Networking.WebDav("admin").ValidateBasePath("Zenvelia/levels-" + _id + "/a b/c");
+
+            var items = await new WebDavParser("admin").GetItemsParsed("Zenvelia/levels-" + _id, "a b");
+            Assert.Equal("c", items.Single().Name);
         }
     }
 }
