@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using DataObject = Zenvelia.SDK.Support.Objects.DataObject;
 
@@ -49,19 +48,19 @@ namespace Zenvelia.SDK.Support
                             var path = System.IO.Path.GetTempPath();
                             try
                             {
-                                string contents;
+                                byte[] contents;
                                 // FileShare.ReadWrite lets this read succeed while another process
                                 // holds the file open for writing.
                                 using (var stream = new FileStream(file.Path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                                using (var reader = new StreamReader(stream, Encoding.Default))
+                                using (var reader = new BinaryReader(stream))
                                 {
-                                    contents = reader.ReadToEnd();
+                                    contents = reader.ReadBytes((int)stream.Length);
 
-                                    File.AppendAllText(path + fileInfo.Name, contents, Encoding.UTF8);
+                                    File.WriteAllBytes(path + fileInfo.Name, contents);
                                 }
 
                                 using (var stream = new FileStream(path + fileInfo.Name, FileMode.Create, FileAccess.Write))
-                                using (var writer = new StreamWriter(stream, Encoding.Default))
+                                using (var writer = new BinaryWriter(stream))
                                 {
                                     writer.Write(contents);
                                 }

@@ -352,6 +352,29 @@ namespace Zenvelia.Tests
         }
 
         [Fact]
+        public void IgnoringALockedFileUploadsAnExactTempCopy()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            var local = Path.Combine(folder, Path.GetRandomFileName() + ".png");
+            var bytes = new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0x00, 0xFF, 0xFE, 0x80, 0xC3 };
+            File.WriteAllBytes(local, bytes);
+            var check = new FileLockCheck(new List<DataObject> { new DataObject(SourceType.LocalFile, local, true) }, "{0}", "{0}");
+            using (var ignore = new System.Windows.Forms.Timer { Interval = 200 })
+            using (new FileStream(local, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+            {
+                ignore.Tick += (sender, e) => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>()
+                    .SelectMany(f => f.Controls.OfType<System.Windows.Forms.Button>()).Where(b => b.Text == "Ignore").ToList().ForEach(b => b.PerformClick());
+                ignore.Start();
+                Assert.True(check.CheckFiles());
+            }
+            var copy = check.Files.Single().Path;
+            Assert.NotEqual(local, copy);
+            Assert.Equal(bytes, File.ReadAllBytes(copy));
+            File.Delete(copy);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void SendSettingsSnapshotFollowsTheEnforcedFlags()
         {
             var settings = new AddinSettings { InternalMails = "a.com;b.com", GuestAccountsEnforced = true, SecureMailEnabled = true };
