@@ -382,7 +382,8 @@ namespace Zenvelia.Tests
             Assert.Equal(new[] { "a.com", "b.com" }, snapshot.InternalMails);
             Assert.Equal(new[] { "" }, snapshot.ExternalMails);
             Assert.True(snapshot.GuestAccountsEnabled);
-            Assert.False(snapshot.SecureMailEnabled);
+            Assert.True(snapshot.SecureMailEnabled);
+            settings.SecureMailEnabled = false;
             settings.SecureMailEnforced = true;
             Assert.True(new SendMailSettingsObject(settings).SecureMailEnabled);
         }

@@ -16,7 +16,7 @@ namespace Zenvelia.SDK.Support.Objects
             PasswordDialog = settings.PasswordDialog;
             Threshold = settings.Threshold;
             SecureMailEnforced = settings.SecureMailEnforced;
-            SecureMailEnabled = settings.SecureMailEnforced ? settings.SecureMailEnabled : false;
+            SecureMailEnabled = settings.SecureMailEnabled || settings.SecureMailEnforced;
             GuestAccountsEnforced = settings.GuestAccountsEnforced;
             // Enforcing guest accounts always turns them on, whatever the enabled flag says.
             GuestAccountsEnabled = settings.GuestAccountsEnabled || settings.GuestAccountsEnforced;                   
