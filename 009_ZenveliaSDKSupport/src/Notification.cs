@@ -37,9 +37,11 @@ namespace Zenvelia.SDK.Support
                         Visible = true,
                         Icon = System.Drawing.SystemIcons.Information
                     };
+                    // The icon, and its balloon with it, goes once the balloon closes or is clicked.
+                    notification.BalloonTipClosed += (sender, e) => notification.Dispose();
+                    notification.BalloonTipClicked += (sender, e) => notification.Dispose();
                     // The requested display time is 3000 ms.
                     notification.ShowBalloonTip(3000);
-                    notification.Dispose();
                 }
                 catch (Exception x)
                 {

@@ -375,6 +375,15 @@ namespace Zenvelia.Tests
         }
 
         [Fact]
+        public void NotificationBalloonStaysUpAfterSend()
+        {
+            new Notification.NotificationEventArgs("Zenvelia Outlook", "Copied the share password to the clipboard.").Send();
+            var balloons = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Visible).ToList();
+            Assert.NotEmpty(balloons);
+            balloons.ForEach(f => f.Close());
+        }
+
+        [Fact]
         public void SendSettingsSnapshotFollowsTheEnforcedFlags()
         {
             var settings = new AddinSettings { InternalMails = "a.com;b.com", GuestAccountsEnforced = true, SecureMailEnabled = true };
