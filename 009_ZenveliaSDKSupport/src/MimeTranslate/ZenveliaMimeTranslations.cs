@@ -50,7 +50,7 @@ namespace Zenvelia.SDK.Support.MimeTranslate
 	application/vnd.oasis.opendocument.presentation x-office-presentation
 	application/vnd.oasis.opendocument.presentation-template x-office-presentation
 	application/vnd.oasis.opendocument.spreadsheet x-office-spreadsheet
-	application/vnd.oasis.opendocument.spreadsheet-template: x-office-spreadsheet
+	application/vnd.oasis.opendocument.spreadsheet-template x-office-spreadsheet
 	application/vnd.oasis.opendocument.text x-office-document
 	application/vnd.oasis.opendocument.text-master x-office-document
 	application/vnd.oasis.opendocument.text-template x-office-document
@@ -94,7 +94,7 @@ namespace Zenvelia.SDK.Support.MimeTranslate
 	text/csv x-office-spreadsheet
 	text/html text-code
 	text/x-c text-code
-	text/x-c++src: text-code
+	text/x-c++src text-code
 	text/x-h text-code
 	text/x-java-source text-code
 	text/x-python text-code
