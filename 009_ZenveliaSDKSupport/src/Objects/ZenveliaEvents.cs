@@ -72,7 +72,15 @@ namespace Zenvelia.SDK.Support.Objects
         {
             if (!OpenMessageBox)
             {
-                foreach (KeyValuePair<EventType, ConnectionEventArg> arg in this.EventArgs)
+                // Taking and clearing the held reports under one lock means each goes out once,
+                // and one queued meanwhile waits for the next pause.
+                List<KeyValuePair<EventType, ConnectionEventArg>> held;
+                lock (this.EventArgs)
+                {
+                    held = new List<KeyValuePair<EventType, ConnectionEventArg>>(this.EventArgs);
+                    this.EventArgs.Clear();
+                }
+                foreach (KeyValuePair<EventType, ConnectionEventArg> arg in held)
                 {
                     switch (arg.Key)
                     {
@@ -84,9 +92,6 @@ namespace Zenvelia.SDK.Support.Objects
                             break;
                     }
                 }
-
-                // Clearing after sending means each held report goes out once.
-                this.EventArgs.Clear();
             }
         }
 
@@ -105,9 +110,12 @@ namespace Zenvelia.SDK.Support.Objects
         {
             // Only the first held report of each type is kept; later ones in the same pause are
             // dropped.
-            if (!OpenMessageBox && !this.EventArgs.ContainsKey(eventType))
+            lock (this.EventArgs)
             {
-                this.EventArgs.Add(eventType, arg);
+                if (!OpenMessageBox && !this.EventArgs.ContainsKey(eventType))
+                {
+                    this.EventArgs.Add(eventType, arg);
+                }
             }
         }
     }
