@@ -18,7 +18,6 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using System.Threading;
 using System.Windows.Controls;
 
 namespace Zenvelia.Outlook
