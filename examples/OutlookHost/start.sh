@@ -12,7 +12,7 @@ trap 'kill $!' EXIT
 sleep 1
 
 if [ "${1:-}" = old ]; then
-    csharp -r:002_Zenvelia/bin/Debug/net48/Zenvelia.dll \
+    csharp -r:Zenvelia/bin/Debug/net48/Zenvelia.dll \
         -e "new Zenvelia.Data.ZenveliaApiResult(\"http://127.0.0.1:$port\", \"admin\", \"admin\").GetConfiguration().Wait();"
 else
     csharp -r:009_ZenveliaSDKSupport/bin/Debug/net48/Zenvelia.SDK.Support.dll \
