@@ -15,7 +15,7 @@ if [ "${1:-}" = old ]; then
     csharp -r:Zenvelia/bin/Debug/net48/Zenvelia.dll \
         -e "new Zenvelia.Data.ZenveliaApiResult(\"http://127.0.0.1:$port\", \"admin\", \"admin\").GetConfiguration().Wait();"
 else
-    csharp -r:009_ZenveliaSDKSupport/bin/Debug/net48/Zenvelia.SDK.Support.dll \
+    csharp -r:Zenvelia.SDK.Support/bin/Debug/net48/Zenvelia.SDK.Support.dll \
         -e "var s = Zenvelia.SDK.Support.Settings.RegistryManager.Instance; s.Read(); var h = s.Holder; h.Url = \"http://127.0.0.1:$port/\"; h.Username = h.UserId = \"admin\"; h.AppPassword = \"admin\"; h.Status = Zenvelia.SDK.Support.Objects.AddinStatus.LoggedIn; s.Write();"
 fi
 
