@@ -36,7 +36,7 @@ namespace Zenvelia.Outlook.TaskPane
 
         private TaskPaneActivityObject _tempObj;
         private WebDavParser webDavParser = new WebDavParser(RegistryManager.Instance.Holder.UserId);
-        private OcsApiFunctions tempFuc = new OcsApiFunctions();
+        private OcsApiFunctions apiFunctions = new OcsApiFunctions();
 
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.TableLayoutPanel tableSecureMailboxToggle;
@@ -210,7 +210,7 @@ namespace Zenvelia.Outlook.TaskPane
 
         private async Task GetActivitiesByFileId(string fileId)
         {
-            List<Activity> activities = await tempFuc.ActivityFilterAsync(fileId);
+            List<Activity> activities = await apiFunctions.ActivityFilterAsync(fileId);
             bool isOnlyCreated;
 
             DateTime maxDate;
