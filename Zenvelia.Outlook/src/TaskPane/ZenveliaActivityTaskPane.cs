@@ -34,7 +34,7 @@ namespace Zenvelia.Outlook.TaskPane
         private string _shareid = "";
         private string _fileid = "";
 
-        private TaskPaneActivityObject _tempObj;
+        private TaskPaneActivityObject _activityObject;
         private WebDavParser webDavParser = new WebDavParser(RegistryManager.Instance.Holder.UserId);
         private OcsApiFunctions apiFunctions = new OcsApiFunctions();
 
@@ -109,22 +109,22 @@ namespace Zenvelia.Outlook.TaskPane
 
         private async void AddControl()
         {
-            _tempObj = await ActivityParse();
+            _activityObject = await ActivityParse();
 
-            if (_tempObj != null)
+            if (_activityObject != null)
             {
                 // Awaited before the menu is built, so AvailableUntil already holds the server's
                 // expiration when the Unshare entry is decided.
-                await GetShare(_tempObj.ShareId);
+                await GetShare(_activityObject.ShareId);
                 var tempMenu = new ContextMenu();
 
                 tempMenu.MenuItems.Add(new MenuItem(OperationTranslations.View, ViewClick));
 
-                if (_tempObj.IsCurrentConnection)
+                if (_activityObject.IsCurrentConnection)
                 {
                     // A share that never expires (DateTime.MinValue) or is still valid can be
                     // unshared; a null AvailableUntil, left by a missing share, omits the entry.
-                    if (_tempObj.AvailableUntil == DateTime.MinValue || _tempObj.AvailableUntil > DateTime.Now)
+                    if (_activityObject.AvailableUntil == DateTime.MinValue || _activityObject.AvailableUntil > DateTime.Now)
                         tempMenu.MenuItems.Add(new MenuItem(OperationTranslations.Unshare, UnshareClick));
                 }
                 else
@@ -136,12 +136,12 @@ namespace Zenvelia.Outlook.TaskPane
 
         private async void ViewClick(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start(RegistryManager.Instance.Holder.Url + "index.php/apps/files/?dir=" + Uri.EscapeDataString(_tempObj.Path));
+            System.Diagnostics.Process.Start(RegistryManager.Instance.Holder.Url + "index.php/apps/files/?dir=" + Uri.EscapeDataString(_activityObject.Path));
         }
 
         private async void UnshareClick(object sender, EventArgs e)
         {
-            await new OcsApi(null).DeleteShare(_tempObj.ShareId);
+            await new OcsApi(null).DeleteShare(_activityObject.ShareId);
         }
 		
         private string FormatExpiration(DateTime? expirationDate)
@@ -169,18 +169,18 @@ namespace Zenvelia.Outlook.TaskPane
             {
                 // Leaving AvailableUntil null keeps Unshare out of the menu.
                 lblValidUntilDate.Text = string.Format("{0}", OperationTranslations.ShareExpired);
-                _tempObj.AvailableUntil = null;
+                _activityObject.AvailableUntil = null;
                 return;
             }
             
-            _tempObj.AvailableUntil = share.Expiration;
+            _activityObject.AvailableUntil = share.Expiration;
 
             // GetActivity is async void and is not awaited, so the date label below is set first
             // and cbDownloaded is updated later.
             if (!string.IsNullOrEmpty(_fileid))
                 GetActivity(_fileid);
 
-            lblValidUntilDate.Text = string.Format("{0}", FormatExpiration(_tempObj.AvailableUntil));
+            lblValidUntilDate.Text = string.Format("{0}", FormatExpiration(_activityObject.AvailableUntil));
         }
 
         private async void GetActivity(string fileId)
@@ -196,7 +196,7 @@ namespace Zenvelia.Outlook.TaskPane
                 List<WebDavItem> items = await webDavParser.GetItemsParsed(url, path);
 
                 // The shared file id is checked first, then every non-folder item returned for the
-                // path, all merged into _tempObj.
+                // path, all merged into _activityObject.
                 await GetActivitiesByFileId(fileId);
 
                 for (int i = 0; i < items.Count; i++)
@@ -205,7 +205,7 @@ namespace Zenvelia.Outlook.TaskPane
             }
 
             // Checked when any checked file reported public-link activity.
-            cbDownloaded.Checked = _tempObj.LastActivity != DateTime.MinValue;
+            cbDownloaded.Checked = _activityObject.LastActivity != DateTime.MinValue;
         }
 
         private async Task GetActivitiesByFileId(string fileId)
@@ -232,12 +232,12 @@ namespace Zenvelia.Outlook.TaskPane
                 isOnlyCreated = false;
             }
             // Once any file has set IsOnlyCreated, later files cannot clear it.
-            if (!_tempObj.IsOnlyCreated)
-                _tempObj.IsOnlyCreated = isOnlyCreated;
+            if (!_activityObject.IsOnlyCreated)
+                _activityObject.IsOnlyCreated = isOnlyCreated;
             // Keeps the latest time over all files checked; DateTime.MinValue means no public-link
             // activity was found.
-            if (_tempObj.LastActivity <= maxDate)
-                _tempObj.LastActivity = maxDate;
+            if (_activityObject.LastActivity <= maxDate)
+                _activityObject.LastActivity = maxDate;
         }
 
         private async Task<TaskPaneActivityObject> ActivityParse()
