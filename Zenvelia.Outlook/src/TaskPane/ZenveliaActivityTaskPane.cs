@@ -153,7 +153,7 @@ namespace Zenvelia.Outlook.TaskPane
                 return OperationTranslations.Unknown;
             }
 
-            if (expirationDate == null || (DateTime) expirationDate == DateTime.MinValue)
+            if (expirationDate == null || expirationDate == DateTime.MinValue)
             {
                 return OperationTranslations.NeverExpires;
             }
