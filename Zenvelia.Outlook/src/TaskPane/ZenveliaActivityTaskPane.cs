@@ -242,8 +242,6 @@ namespace Zenvelia.Outlook.TaskPane
 
         private async Task<TaskPaneActivityObject> ActivityParse()
         {
-            bool isonlyCreate = false;
-
             // Built only from the stored mail properties, with no network call; AvailableUntil
             // stays DateTime.MinValue until GetShare overwrites it.
             return (new TaskPaneActivityObject()
@@ -254,7 +252,7 @@ namespace Zenvelia.Outlook.TaskPane
                 Path = _privateUrl,
                 Activity = null,
                 LastActivity = DateTime.MinValue,
-                IsOnlyCreated = isonlyCreate
+                IsOnlyCreated = false
             });
         }
 
