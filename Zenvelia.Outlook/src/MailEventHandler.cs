@@ -53,14 +53,14 @@ namespace Zenvelia.Outlook
 
                 // SettingsOpen lets the send continue and MailSend cancels it; any other value
                 // runs the upload.
-                var cancelMail = omShareViaZenveLia.CancelSend(IsSecureMail);
+                var sendType = omShareViaZenveLia.CancelSend(IsSecureMail);
 
                 //setting mail needs to be send with moving uploadprogress in window rather than send mail
-                if (cancelMail == OutlookMailSendType.SettingsOpen)
+                if (sendType == OutlookMailSendType.SettingsOpen)
                 {
                     cancelSend = false;
                 }
-                else if (cancelMail == OutlookMailSendType.MailSend)
+                else if (sendType == OutlookMailSendType.MailSend)
                 {
                     cancelSend = true;
                 }
@@ -98,7 +98,7 @@ namespace Zenvelia.Outlook
 
                     Trace.WriteLine($"MailEventHandler: Found files, no filter {omShareViaZenveLia.Files.Count}");
 
-                    cancelSend = Share(Item, ss, omShareViaZenveLia, accountsObjects, cancelMail);
+                    cancelSend = Share(Item, ss, omShareViaZenveLia, accountsObjects, sendType);
                 }
                 return cancelSend;
             }
@@ -113,7 +113,7 @@ namespace Zenvelia.Outlook
         /// Opens the upload dialog on the files to share and writes its result into the item;
         /// returns true to cancel sending. Kept apart from SendMail because the dialog is WPF.
         /// </summary>
-        private bool Share(OutlookWrapperItem Item, ShareSetting ss, OutlookMailSend omShareViaZenveLia, List<SDK.UI.Guests.AccountObject> accountsObjects, OutlookMailSendType cancelMail)
+        private bool Share(OutlookWrapperItem Item, ShareSetting ss, OutlookMailSend omShareViaZenveLia, List<SDK.UI.Guests.AccountObject> accountsObjects, OutlookMailSendType sendType)
         {
             bool cancelSend = false;
             // Embedded files stay in the mail and are not offered for upload.
@@ -143,7 +143,7 @@ namespace Zenvelia.Outlook
                 // Saving after the deletions keeps the removed attachments from coming back.
                 Item.Save();
 
-                if (cancelMail == OutlookMailSendType.SecureMail)
+                if (sendType == OutlookMailSendType.SecureMail)
                 {
                     if (LicenseManager.Instance.IsSecureMailEnabled)
                     {
