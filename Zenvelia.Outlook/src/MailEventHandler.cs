@@ -75,7 +75,7 @@ namespace Zenvelia.Outlook
                     else
                         ss = new ShareSetting(RegistryManager.Instance.Holder.PathUploadFiles, RegistryManager.Instance.Holder.DateAddition);
 
-                    ss.Set(SDK.Support.ZenveliaSettingsCache.Instance, Item.Subject?.ToString());
+                    ss.Set(SDK.Support.ZenveliaSettingsCache.Instance, Item.Subject);
 
                     List<SDK.UI.Guests.AccountObject> accountsObjects = new List<SDK.UI.Guests.AccountObject>();
                     SDK.Networking.OcsApiFunctions apiFunctions = new SDK.Networking.OcsApiFunctions();
