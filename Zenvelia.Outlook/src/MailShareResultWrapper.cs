@@ -61,7 +61,7 @@ namespace Zenvelia.Outlook
                     string displayPassword = string.IsNullOrEmpty(ShareSetting.Password)
                         ? string.Empty
                         : "<b style='font-family: Calibri,Candara,Segoe,Segoe UI,Optima,Arial,sans-serif;'>Password:</b> <pre style='font-family: Calibri,Candara,Segoe,Segoe UI,Optima,Arial,sans-serif;display:inline'>{PASSWORD}</pre><br/>";
-                    htmlTemplate = htmlTemplate.Replace("{0}", $"{displayPassword}");
+                    htmlTemplate = htmlTemplate.Replace("{0}", displayPassword);
                 }
 
                 // The settings lists are split on ';'; a null setting passes null rather than an
@@ -109,7 +109,7 @@ namespace Zenvelia.Outlook
                         var application = new Outlook.Application();
                         var newPasswordMail =
                             (Outlook.MailItem)
-                            application.CreateItem((Outlook.OlItemType.olMailItem));
+                            application.CreateItem(Outlook.OlItemType.olMailItem);
                         var outlookNamespace = newPasswordMail.Session;
                         var accounts = outlookNamespace.Accounts;
                         // Outlook collections are 1-based; each account is released whether or not
