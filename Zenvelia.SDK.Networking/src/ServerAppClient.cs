@@ -79,7 +79,6 @@ namespace Zenvelia.SDK.Networking
             try
             {
                 var result = await HttpManager.Instance.GetAsync("index.php/apps/valvatec/api/1.0/settingkey/showByTemplateId/" + template);
-                var obj = await result.Content.ReadAsStringAsync();
                 if (result.IsSuccessStatusCode)
                 {
                     Trace.WriteLine("SettingTemplatekeys for template succesfully pulled from server");
@@ -107,7 +106,6 @@ namespace Zenvelia.SDK.Networking
             try
             {
                 var result = await HttpManager.Instance.GetAsync("index.php/apps/valvatec/api/1.0/settingkey/theming");
-                var obj = await result.Content.ReadAsStringAsync();
                 if (result.IsSuccessStatusCode)
                 {
                     Trace.WriteLine("SettingTemplatekeys for template succesfully pulled from server");
