@@ -242,9 +242,9 @@ namespace Zenvelia.SDK.Networking
             var activitiesRet = new List<Activity>();
             if (dyn != null && dyn != (object)"")
             {
-                // "ocs.data.element" may hold one activity or many. IsList is used so that both
+                // "ocs.data.element" may hold one activity or many. AsList is used so that both
                 // shapes can be iterated the same way.
-                foreach (var activity in ParserSupport.IsList(ParserSupport.GetPropertyVal(dyn, "ocs.data.element")))
+                foreach (var activity in ParserSupport.AsList(ParserSupport.GetPropertyVal(dyn, "ocs.data.element")))
                 {
                     var activityRet = new Activity();
                     activityRet.ActivityId = ParserSupport.IfString(ParserSupport.GetPropertyVal(activity, "activity_id"));
@@ -260,7 +260,7 @@ namespace Zenvelia.SDK.Networking
                     activityRet.Datetime = ParserSupport.IfDateTime(ParserSupport.GetPropertyVal(activity, "datetime"));
                     // Rich subject parts sit under "subject_rich.element". Text and file entries
                     // are added in document order, so the subject can be rebuilt by joining them.
-                    foreach (var subjectRDE in ParserSupport.IsList(ParserSupport.GetPropertyVal(activity, "subject_rich.element")))
+                    foreach (var subjectRDE in ParserSupport.AsList(ParserSupport.GetPropertyVal(activity, "subject_rich.element")))
                     {
                         var subjectRichElement = new SubjectRichElement();
                         // A string entry is a literal text fragment of the rich subject. It is
@@ -275,10 +275,10 @@ namespace Zenvelia.SDK.Networking
                         {
                             Objects.File fileRet;
                             // A rich subject entry that is not plain text is a file node. When
-                            // IsList yields exactly one item, the whole node is parsed as one
+                            // AsList yields exactly one item, the whole node is parsed as one
                             // file. Otherwise each item becomes its own file element, so one entry
                             // can add several elements to SubjectRich.
-                            if (ParserSupport.IsList(subjectRDE).Count == 1)
+                            if (ParserSupport.AsList(subjectRDE).Count == 1)
                             {
                                 fileRet = ParseFile(subjectRDE);
                                 subjectRichElement.Type = SubjectRichType.file;
@@ -287,7 +287,7 @@ namespace Zenvelia.SDK.Networking
                             }
                             else
                             {
-                                foreach (var f in ParserSupport.IsList(subjectRDE))
+                                foreach (var f in ParserSupport.AsList(subjectRDE))
                                 {
                                     // A fresh element is needed for each file. Reusing the outer
                                     // instance would add the same object several times, and every
@@ -352,7 +352,7 @@ namespace Zenvelia.SDK.Networking
         {
             dyn = ParserSupport.GetPropertyVal(dyn, "ocs.data.element");
             List<UserSearchResult> usersRet = new List<UserSearchResult>();
-            foreach (var user in ParserSupport.IsList(dyn))
+            foreach (var user in ParserSupport.AsList(dyn))
             {
                 var userRet = new UserSearchResult();
                 userRet.Name = ParserSupport.IfString(ParserSupport.GetPropertyVal(user, "label"));

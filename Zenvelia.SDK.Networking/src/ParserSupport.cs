@@ -77,7 +77,7 @@ namespace Zenvelia.SDK.Networking
         /// <summary>
         /// One XML element reads as a single value, several as a list: both come back as a list.
         /// </summary>
-        public static List<object> IsList(object value)
+        public static List<object> AsList(object value)
         {
             if (value == null)
             {
