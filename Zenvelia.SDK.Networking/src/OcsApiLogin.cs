@@ -45,8 +45,7 @@ namespace Zenvelia.SDK.Networking
                     var responseDataRaw = await response.Content.ReadAsStringAsync();
                     var responseData = JObject.Parse(responseDataRaw);
                     string loginUrl = (string)responseData["login"];
-                    string token = (string)responseData["poll"]["token"];
-                    _token = token;
+                    _token = (string)responseData["poll"]["token"];
                     // Only absolute http or https URLs are launched, so a server-supplied value cannot
                     // start an arbitrary program or file handler.
                     if (!Uri.TryCreate(loginUrl, UriKind.Absolute, out Uri loginUri)

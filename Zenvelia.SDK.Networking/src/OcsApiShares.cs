@@ -67,8 +67,7 @@ namespace Zenvelia.SDK.Networking
             if (ocsresponse.IsSuccessStatusCode)
             {
                 JObject responseData = JObject.Parse(ocsresponse.Content.ReadAsStringAsync().Result);
-                string password = (string)responseData["ocs"]["data"]["password"];
-                return password;
+                return (string)responseData["ocs"]["data"]["password"];
             }
             Trace.WriteLine("HTTP Password Generation: " + ocsresponse.IsSuccessStatusCode + " - " + ocsresponse.Content.ReadAsStringAsync().Result);
             return null;
