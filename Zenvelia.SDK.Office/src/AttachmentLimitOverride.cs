@@ -11,9 +11,8 @@ namespace Zenvelia.SDK.Office
     /// </summary>
     public class AttachmentLimitOverride
     {
-        public void Override(NameSpace session)
+        public void Override(NameSpace nameSpace)
         {
-            var nameSpace = session;
             // Outlook's Stores collection is 1-based, so the loop runs from 1 to Count inclusive.
             for (var x = 1; x <= nameSpace.Stores.Count; x++)
             {
@@ -47,7 +46,7 @@ namespace Zenvelia.SDK.Office
             }
 
             // Releases the caller's session, so the caller must not use it after this call.
-            Marshal.ReleaseComObject(session);
+            Marshal.ReleaseComObject(nameSpace);
         }
     }
 }
