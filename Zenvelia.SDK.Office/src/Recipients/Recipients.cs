@@ -146,7 +146,7 @@ namespace Zenvelia.SDK.Office.Recipients
                             Trace.WriteLine($"Recipient - found false 3: {smtpAddress}");
                         }
 
-                        List<RecipientDTO> temp = new List<RecipientDTO>
+                        result.AddRange(new List<RecipientDTO>
                         {
                             new RecipientDTO
                             {
@@ -154,9 +154,7 @@ namespace Zenvelia.SDK.Office.Recipients
                                 Name = displayName,
                                 RecipientType = recipientType
                             }
-                        };
-                        List<RecipientDTO> ca = temp;
-                        result.AddRange(ca);
+                        });
                     }
 
                     Trace.WriteLine($"Recipient: {_recipients[i].AddressEntry.Type} {_recipients[i].AddressEntry.Address}, found: {found}");
