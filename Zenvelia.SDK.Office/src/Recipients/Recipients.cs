@@ -75,11 +75,11 @@ namespace Zenvelia.SDK.Office.Recipients
                     }
                     else if (recipientResult.Any(x => tempResult.To == x.To && x.Intercept) && tempResult.Intercept == false)
                     {
-                        RecipientObject cv = recipientResult.First(x => x.To == tempResult.To);
-                        cv.Intercept = tempResult.Intercept;
-                        cv.Area = tempResult.Area;
-                        cv.Reasoning = tempResult.Reasoning;
-                        cv.Exception = tempResult.Exception;
+                        RecipientObject existing = recipientResult.First(x => x.To == tempResult.To);
+                        existing.Intercept = tempResult.Intercept;
+                        existing.Area = tempResult.Area;
+                        existing.Reasoning = tempResult.Reasoning;
+                        existing.Exception = tempResult.Exception;
                     }
                 }
             }
