@@ -18,7 +18,7 @@ namespace Zenvelia.SDK.Office
 
         /// <summary>
         /// Prefers the account the mail is sent from and falls back to the session's current user.
-        /// A COMException is retried every 100 ms; once x exceeds 30 (about 32 tries, roughly 3.2
+        /// A COMException is retried every 100 ms; once attempts exceeds 30 (about 32 tries, roughly 3.2
         /// s) it gives up and returns the SENDER_NOTFOUND placeholder.
         /// </summary>
         public SenderObject Get()
@@ -28,7 +28,7 @@ namespace Zenvelia.SDK.Office
                 var found = false;
                 var outlook =
                     new Application();
-                int x = 0;
+                int attempts = 0;
                 while (!found)
                 {
                     try
@@ -49,12 +49,12 @@ namespace Zenvelia.SDK.Office
                     {
                         //Wait on Outlook To be ready
                         Thread.Sleep(100);
-                        if (x > 30)
+                        if (attempts > 30)
                         {
                             Trace.WriteLine("Sender exception: Failed to get Sender with poll - " + ex.Message);
                             break;
                         }
-                        x++;
+                        attempts++;
                     }
                 }
             }
