@@ -66,7 +66,7 @@ namespace Zenvelia.SDK.Office.Objects
             x.Hash = buf[0];
             // All brackets are stripped, so "h:[]" decodes to an Id array holding one empty
             // string, not an empty array.
-            x.Id = buf[1].Replace("[", "").Replace("]", "").Split(',').ToArray();
+            x.Id = buf[1].Replace("[", "").Replace("]", "").Split(',');
 
             return x;
         }
