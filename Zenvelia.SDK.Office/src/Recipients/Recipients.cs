@@ -75,11 +75,11 @@ namespace Zenvelia.SDK.Office.Recipients
                     }
                     else if (recipientResult.Any(x => tempResult.To == x.To && x.Intercept) && tempResult.Intercept == false)
                     {
-                        RecipientObject cv = recipientResult.First(x => x.To == tempResult.To);
-                        cv.Intercept = tempResult.Intercept;
-                        cv.Area = tempResult.Area;
-                        cv.Reasoning = tempResult.Reasoning;
-                        cv.Exception = tempResult.Exception;
+                        RecipientObject existing = recipientResult.First(x => x.To == tempResult.To);
+                        existing.Intercept = tempResult.Intercept;
+                        existing.Area = tempResult.Area;
+                        existing.Reasoning = tempResult.Reasoning;
+                        existing.Exception = tempResult.Exception;
                     }
                 }
             }
@@ -146,7 +146,7 @@ namespace Zenvelia.SDK.Office.Recipients
                             Trace.WriteLine($"Recipient - found false 3: {smtpAddress}");
                         }
 
-                        List<RecipientDTO> temp = new List<RecipientDTO>
+                        result.AddRange(new List<RecipientDTO>
                         {
                             new RecipientDTO
                             {
@@ -154,9 +154,7 @@ namespace Zenvelia.SDK.Office.Recipients
                                 Name = displayName,
                                 RecipientType = recipientType
                             }
-                        };
-                        List<RecipientDTO> ca = temp;
-                        result.AddRange(ca);
+                        });
                     }
 
                     Trace.WriteLine($"Recipient: {_recipients[i].AddressEntry.Type} {_recipients[i].AddressEntry.Address}, found: {found}");
