@@ -26,7 +26,6 @@ namespace Zenvelia.SDK.Support
 
     private static string Internal(int length, bool numeric, bool upperlower, bool special)
     {
-      var pass = length;
       string FullRange = null;
       // Lowercase letters are always the first group, so the split below always has at least one
       // part to divide the length over.
@@ -44,15 +43,15 @@ namespace Zenvelia.SDK.Support
       // The length is shared evenly and the last group takes the remainder. For example, length 10
       // with four groups gives 2, 2, 2 and 4. With a length below the group count, earlier groups
       // get 0 and the last group gets everything.
-      var itemLength = pass / RangeArr.Count();
+      var itemLength = length / RangeArr.Count();
       var len = 0;
       var pw = "";
       for (int i = 0; i < RangeArr.Count(); i++)
       {
-        if (len + itemLength > pass)
+        if (len + itemLength > length)
           itemLength--;
         else if (RangeArr.Count() - 1 == i)
-          itemLength = pass - len;
+          itemLength = length - len;
         pw += RandomPasswordGenerator.GetBase(itemLength, RangeArr[i]);
         len += itemLength;
       }
