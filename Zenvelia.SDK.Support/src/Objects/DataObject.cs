@@ -52,8 +52,7 @@ namespace Zenvelia.SDK.Support.Objects
                 // Text after the last '/', e.g. "a.txt" from "/x/a.txt"; a path ending in '/'
                 // yields an empty name.
                 var e = Path.Split('/');
-                var result = e.Last();
-                return result;
+                return e.Last();
             }
         }
         public SourceType Source { get; set; }
