@@ -108,10 +108,10 @@ namespace Zenvelia.SDK.Support
 		{
 			if (initialStatus == AddinStatus.LoggedIn || initialStatus == default(AddinStatus))
 			{
-				var r = await ServerAppClient.GetSettingKeyWithValuesForTemplateId("0");
-				if (r != null && r.Count > 0)
+				var generalSettings = await ServerAppClient.GetSettingKeyWithValuesForTemplateId("0");
+				if (generalSettings != null && generalSettings.Count > 0)
 				{
-					RegistryManager.Instance.SetFromServerAppSettings(initialStatus, r);
+					RegistryManager.Instance.SetFromServerAppSettings(initialStatus, generalSettings);
 					await ProcessServerAppThemingSettings();
 					Trace.WriteLine("AddinInitializer: Current Settings from ServerApp: " + JsonConvert.SerializeObject(RegistryManager.Instance.Holder));
 				}
@@ -128,11 +128,11 @@ namespace Zenvelia.SDK.Support
 
 		public static async Task ProcessServerAppThemingSettings()
 		{
-			var r2 = await ServerAppClient.GetSettingKeyWithValuesForTemplateId("1");
+			var themingSettings = await ServerAppClient.GetSettingKeyWithValuesForTemplateId("1");
 			// A null or empty result leaves the advanced theming object unchanged.
-			if (r2 != null && r2.Count > 0)
+			if (themingSettings != null && themingSettings.Count > 0)
 			{
-				Instance.AdvancedThemingObject.SetFromServerAppSettings(r2);
+				Instance.AdvancedThemingObject.SetFromServerAppSettings(themingSettings);
 				Trace.WriteLine("AddinInitializer: Current Settings from ServerApp: " + JsonConvert.SerializeObject(RegistryManager.Instance.Holder));
 			}
 		}
