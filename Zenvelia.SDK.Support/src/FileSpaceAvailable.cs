@@ -12,22 +12,22 @@ namespace Zenvelia.SDK.Support
 
         public async Task<bool> EnoughSpaceAvailable(List<DataObject> files, string basePath, string shareName)
         {
-            var size = Convert.ToInt64(await webDav.FolderSpaceInfo(basePath, shareName));
+            var freeSpace = Convert.ToInt64(await webDav.FolderSpaceInfo(basePath, shareName));
             // A result of -3 skips the quota comparison and allows the upload.
-            if (size == -3)
+            if (freeSpace == -3)
             {
                 return true;
             }
 
-            long value = 0;
+            long totalSize = 0;
             foreach (var file in files)
             {
-                value += file.Size;
+                totalSize += file.Size;
             }
-            Trace.WriteLine(string.Format("Quota Test {0} > {1}", size, value));
+            Trace.WriteLine(string.Format("Quota Test {0} > {1}", freeSpace, totalSize));
             // Free space must strictly exceed the total. Example: 1000 available and files of 600
             // and 400 return false.
-            if (size > value)
+            if (freeSpace > totalSize)
             {
                 return true;
             }
