@@ -29,7 +29,7 @@ namespace Zenvelia.SDK.UI
         /// The same valvatec.svg is cached twice, as a Drawing.Bitmap here and as a WPF BitmapImage
         /// below, and each copy can carry a different tint.
         /// </summary>
-        private static System.Drawing.Bitmap? valvatecBitmapImage;
+        private static System.Drawing.Bitmap? valvatecBitmap;
         private static System.Drawing.Bitmap? settingsBitmap;
         private static System.Drawing.Bitmap? publicshareBitmap;
         private static System.Drawing.Bitmap? uploadfilesBitmap;
@@ -392,7 +392,7 @@ namespace Zenvelia.SDK.UI
         /// </summary>
         public static System.Drawing.Bitmap CreateValvatecBitmap()
         {
-            if (valvatecBitmapImage == null)
+            if (valvatecBitmap == null)
             {
                 System.Drawing.Bitmap? bt = null;
                 if (ZenveliaSettingsCache.Instance.AdvancedThemingObject?.AdvancedThemingEnabled ?? false)
@@ -401,9 +401,9 @@ namespace Zenvelia.SDK.UI
                     bt = CreateBitmap("valvatec.svg", "");
 
                 if (bt != null)
-                    valvatecBitmapImage = bt;
+                    valvatecBitmap = bt;
             }
-            return valvatecBitmapImage;
+            return valvatecBitmap;
         }
         /// <summary>
         /// Cached password-protect icon, tinted like the share and date icons with the footer icon
