@@ -29,7 +29,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
         private Networking.WebDav webdav = new Networking.WebDav(RegistryManager.Instance.Holder.UserId);
 
         public OcsItem ShareResult;
-        private FilesManager tempManager;
+        private FilesManager filesManager;
         public CancellationTokenSource cancellationToken;
         public FileUploadStatus Status;
 
@@ -129,14 +129,14 @@ namespace Zenvelia.SDK.UI.FileTransfer
 
                     // Only local files go through the manager; cloud files reach the folder by
                     // server-side copy instead.
-                    tempManager = new FilesManager(
+                    filesManager = new FilesManager(
                         RegistryManager.Instance.Holder.UserId,               
                         _shareSetting.BasePath + _shareSetting.Name,
                         fileObjects.Where(x => x.Source == SourceType.LocalFile).Select(x => x.Path).ToList()
                     );
                     // The handler is attached before Start so no progress event is missed.
-                    tempManager.FilesProgress += Temp_FilesProgress;
-                    tempManager.Start(cancellationToken.Token);
+                    filesManager.FilesProgress += FilesManager_FilesProgress;
+                    filesManager.Start(cancellationToken.Token);
                 }
                 catch (Exception)
                 {
@@ -168,7 +168,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
         }
 
 
-        private async void Temp_FilesProgress(object source, FileUploadEventArgs e)
+        private async void FilesManager_FilesProgress(object source, FileUploadEventArgs e)
         {
             // Progress events may arrive off the UI thread, so the bar is updated through the
             // dispatcher.
@@ -179,11 +179,11 @@ namespace Zenvelia.SDK.UI.FileTransfer
 
             // The share is created only once every upload has ended as cancelled or finished;
             // until then each event just moves the bar.
-            if (tempManager.managerList.All(x => x.Status == FileUploadStatus.Cancelled || x.Status == FileUploadStatus.Done))
+            if (filesManager.managerList.All(x => x.Status == FileUploadStatus.Cancelled || x.Status == FileUploadStatus.Done))
             {
 
                 // One cancelled upload marks the whole transfer as cancelled.
-                Status = tempManager.managerList.Any(x => x.Status == FileUploadStatus.Cancelled)
+                Status = filesManager.managerList.Any(x => x.Status == FileUploadStatus.Cancelled)
                     ? FileUploadStatus.Cancelled
                     : FileUploadStatus.Done;
 
