@@ -15,7 +15,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
 
         private void BtCancel_Click(object sender, RoutedEventArgs e)
         {
-            ControlSupport.FindParent<FileTransferExplorer>(this, "FileTransferExplorerControl").cancellationToken.Cancel();
+            ControlSupport.FindParent<FileTransferExplorer>(this, "FileTransferExplorerControl").cancellationTokenSource.Cancel();
         }
     }
 }

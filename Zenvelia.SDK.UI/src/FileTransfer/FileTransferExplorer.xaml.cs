@@ -30,7 +30,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
 
         public OcsItem ShareResult;
         private FilesManager filesManager;
-        public CancellationTokenSource cancellationToken;
+        public CancellationTokenSource cancellationTokenSource;
         public FileUploadStatus Status;
 
         public ShareSetting ShareSetting => _shareSetting;
@@ -100,7 +100,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
                 await webdav.FolderCreate(_shareSetting.BasePath, _shareSetting.Name);
 
                 Status = FileUploadStatus.InProgress;
-                cancellationToken = new CancellationTokenSource();
+                cancellationTokenSource = new CancellationTokenSource();
 
                 ShowProgress();
 
@@ -136,7 +136,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
                     );
                     // The handler is attached before Start so no progress event is missed.
                     filesManager.FilesProgress += FilesManager_FilesProgress;
-                    filesManager.Start(cancellationToken.Token);
+                    filesManager.Start(cancellationTokenSource.Token);
                 }
                 catch (Exception)
                 {
