@@ -174,7 +174,7 @@ namespace Zenvelia.SDK.UI.FileTransfer
             // dispatcher.
             this.Dispatcher.Invoke(() =>
             {
-                progressControl.progressBar.Value = Convert.ToDouble(e.Percentage());
+                progressControl.progressBar.Value = e.Percentage();
             });
 
             // The share is created only once every upload has ended as cancelled or finished;
