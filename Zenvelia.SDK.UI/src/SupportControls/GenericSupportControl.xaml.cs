@@ -11,7 +11,7 @@ namespace Zenvelia.SDK.UI.SupportControls
     /// </summary>
     public partial class GenericSupportControl : BaseUserControl
     {
-        private UserControl temp;
+        private UserControl childControl;
         private Support.Objects.ShareSetting _shareSettings;
 
         public GenericSupportControl(Support.Objects.ShareSetting shareSettings, GenericSupportControlType type)
@@ -20,25 +20,25 @@ namespace Zenvelia.SDK.UI.SupportControls
 
             // Placeholder so an unknown type still shows an empty control rather than null
             // content.
-            temp = new UserControl();
+            childControl = new UserControl();
             _shareSettings = shareSettings;
 
             // Each case hands the same settings object to the child, which writes into it on
             // Apply.
             switch (type) {
                 case GenericSupportControlType.SetShareName:
-                    temp = new ShareName(_shareSettings);
+                    childControl = new ShareName(_shareSettings);
                     break;
                 case GenericSupportControlType.SetSharePassword:
-                    temp = new Password(_shareSettings);
+                    childControl = new Password(_shareSettings);
                     break;
                 case GenericSupportControlType.SetShareExpirationDate:
-                    temp = new ExpirationDate(_shareSettings);
+                    childControl = new ExpirationDate(_shareSettings);
                     break;
                 default:
                     break;
             }
-            SetUserControl.Content = temp;
+            SetUserControl.Content = childControl;
         }
 
         private void BtClose_Click(object sender, RoutedEventArgs e)
@@ -53,7 +53,7 @@ namespace Zenvelia.SDK.UI.SupportControls
         /// </summary>
         private void BtApply_Click(object sender, RoutedEventArgs e)
         {
-            if ((temp as IGenericControl).Apply())
+            if ((childControl as IGenericControl).Apply())
                 Window.GetWindow(this).Close();
         }
     }
