@@ -304,16 +304,16 @@ namespace Zenvelia.SDK.UI.Settings
             // The login window uses the registry's default language, not the language picked in
             // this panel.
             var logincontrol = new LoginControl(versionfield.ToString(), addinVersionfield.ToString(), new System.Globalization.CultureInfo(RegistryManager.Instance.Holder.DefaultLanguage));
-            var focuscontrol = new MainWindow(logincontrol, OperationTranslations.Login)
+            var loginWindow = new MainWindow(logincontrol, OperationTranslations.Login)
             {
                 Topmost = true
             };
             
-            focuscontrol.Activate();
-            focuscontrol.Closed += MainWindow_Closed;
+            loginWindow.Activate();
+            loginWindow.Closed += MainWindow_Closed;
             // ShowDialog blocks until the login window closes, so LoginSuccesful can be read right
             // after.
-            focuscontrol.ShowDialog();
+            loginWindow.ShowDialog();
             if (logincontrol.LoginSuccesful)
             {
                 MessageBox.Show(DescriptionTranslations.LoginRestartOutlook, DescriptionTranslations.LoginRestartOutlookTitle,
