@@ -243,9 +243,9 @@ namespace Zenvelia.SDK.UI.Settings
         /// <summary>
         /// Assumes the object is a ComboBoxItem whose Tag is a string; a null selection throws.
         /// </summary>
-        private String getSelectedItem(object ic)
+        private String getSelectedItem(object item)
         {
-            return (String)((ComboBoxItem)ic).Tag;
+            return (String)((ComboBoxItem)item).Tag;
         }
 
         private void Save_MouseEnter(object sender, MouseEventArgs e)
