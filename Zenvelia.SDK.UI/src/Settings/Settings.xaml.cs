@@ -243,9 +243,9 @@ namespace Zenvelia.SDK.UI.Settings
         /// <summary>
         /// Assumes the object is a ComboBoxItem whose Tag is a string; a null selection throws.
         /// </summary>
-        private String getSelectedItem(object ic)
+        private String getSelectedItem(object item)
         {
-            return (String)((ComboBoxItem)ic).Tag;
+            return (String)((ComboBoxItem)item).Tag;
         }
 
         private void Save_MouseEnter(object sender, MouseEventArgs e)
@@ -304,16 +304,16 @@ namespace Zenvelia.SDK.UI.Settings
             // The login window uses the registry's default language, not the language picked in
             // this panel.
             var logincontrol = new LoginControl(versionfield.ToString(), addinVersionfield.ToString(), new System.Globalization.CultureInfo(RegistryManager.Instance.Holder.DefaultLanguage));
-            var focuscontrol = new MainWindow(logincontrol, OperationTranslations.Login)
+            var loginWindow = new MainWindow(logincontrol, OperationTranslations.Login)
             {
                 Topmost = true
             };
             
-            focuscontrol.Activate();
-            focuscontrol.Closed += MainWindow_Closed;
+            loginWindow.Activate();
+            loginWindow.Closed += MainWindow_Closed;
             // ShowDialog blocks until the login window closes, so LoginSuccesful can be read right
             // after.
-            focuscontrol.ShowDialog();
+            loginWindow.ShowDialog();
             if (logincontrol.LoginSuccesful)
             {
                 MessageBox.Show(DescriptionTranslations.LoginRestartOutlook, DescriptionTranslations.LoginRestartOutlookTitle,
