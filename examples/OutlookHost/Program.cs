@@ -24,7 +24,7 @@ namespace OutlookHost
         [STAThread]
         public static int Main(string[] args)
         {
-            // "old" starts the older add-in (002) instead of the current one.
+            // "old" starts the older add-in (Zenvelia) instead of the current one.
             var addInType = args.Length > 0 && args[0] == "old" ? typeof(Zenvelia.ThisAddIn) : typeof(Zenvelia.Outlook.ThisAddIn);
             var addIn = AddInRuntime.Load(addInType, application);
             ribbon = AddInRuntime.GetRibbon(addIn);

@@ -25,7 +25,7 @@ using Word = Microsoft.Office.Interop.Word;
 namespace Zenvelia.Tests
 {
     /// <summary>
-    /// 008: the send decision, recipients, sender, mail body, signature, user properties, audit trail
+    /// Zenvelia.SDK.Office: the send decision, recipients, sender, mail body, signature, user properties, audit trail
     /// and attachment limit, on stand-in items.
     /// </summary>
     [Collection("Shared state")]

@@ -17,7 +17,7 @@ using Zenvelia.Data;
 namespace Zenvelia.Tests
 {
     /// <summary>
-    /// The older add-in (002), started as the host starts it and logged in to the server stand-in.
+    /// The older add-in (Zenvelia), started as the host starts it and logged in to the server stand-in.
     /// Its views and NextObject hold WPF types, which Mono can't load: what runs through them
     /// (ViewExtend, OutlookMail, the ribbon's inspector set-up) is followed in the code, and the
     /// tests take the Data layer's steps that ViewExtend joins.

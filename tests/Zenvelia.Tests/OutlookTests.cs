@@ -24,7 +24,7 @@ using Ol = Microsoft.Office.Interop.Outlook;
 namespace Zenvelia.Tests
 {
     /// <summary>
-    /// 005: the ribbon, the send handling and the share result, as the running add-in joins them.
+    /// Zenvelia.Outlook: the ribbon, the send handling and the share result, as the running add-in joins them.
     /// </summary>
     [Collection("Shared state")]
     public class OutlookTests : IClassFixture<CloudServerFixture>, IDisposable

@@ -26,7 +26,7 @@ using Zenvelia.SDK.Support.Settings.Extensions;
 namespace Zenvelia.Tests
 {
     /// <summary>
-    /// 009: the start against the server stand-in, settings in the registry, and the support jobs.
+    /// Zenvelia.SDK.Support: the start against the server stand-in, settings in the registry, and the support jobs.
     /// </summary>
     [Collection("Shared state")]
     public class SupportTests : IDisposable
